@@ -11,7 +11,6 @@ using log4net;
 using DSOFile;
 using System.Diagnostics;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.Logger;
 using System.Text;
 using TORTEZA.MailExaminerCommon;
 using System.Net.Sockets;
@@ -534,8 +533,8 @@ namespace TORTEZA.MessagingHelper
                     objAttachmentsList.Add(objAttachment);
                     // Each attachment is raised to subscribers as soon as it is added, before
                     // m_objMail.Attachments is assigned at the end.
-                    if (attachmentFound != null)
-                        attachmentFound(objAttachment);
+                    if (eGetAttachment != null)
+                        eGetAttachment(objAttachment);
                 }
 
                 for (int intRelatedAttachNo = 0; intRelatedAttachNo < objEmailMessage.NumRelatedItems; intRelatedAttachNo++)
@@ -590,8 +589,8 @@ namespace TORTEZA.MessagingHelper
 
 
                     objAttachmentsList.Add(objAttachment);
-                    if (attachmentFound != null)
-                        attachmentFound(objAttachment);
+                    if (eGetAttachment != null)
+                        eGetAttachment(objAttachment);
                 }
 
                 for (int intAttachedMessageNo = 0; intAttachedMessageNo < objEmailMessage.NumAttachedMessages; intAttachedMessageNo++)
@@ -656,8 +655,8 @@ namespace TORTEZA.MessagingHelper
                             objAttachment.EmbeddedMessage = objAttachMessage;
                             objAttachment.AttachmentNo = objAttachmentsList.Count;
                             objAttachmentsList.Add(objAttachment);
-                            if (attachmentFound != null)
-                                attachmentFound(objAttachment);
+                            if (eGetAttachment != null)
+                                eGetAttachment(objAttachment);
                         }
                     }
                     catch (Exception ex)
@@ -711,7 +710,7 @@ namespace TORTEZA.MessagingHelper
                 }
                 else
                 {
-                    MailHeaderPropertyMappingUsingMailBee(p_strFolderPath, p_strTempPath, p_oAttachmentFilter, objMailMessage);
+                    FillMailObject(p_strFolderPath, p_strTempPath, p_oAttachmentFilter, objMailMessage);
                 }
                 GC.Collect();
             }
@@ -771,7 +770,7 @@ namespace TORTEZA.MessagingHelper
                     else
                     {
 
-                        MailHeaderPropertyMappingUsingMailBee(p_strFolderPath, p_strTempPath, p_oAttachmentFilter, objMailMessage);
+                        FillMailObject(p_strFolderPath, p_strTempPath, p_oAttachmentFilter, objMailMessage);
                     }
                     GC.Collect();
                 }

@@ -7,7 +7,6 @@ namespace TORTEZA.MessagingHelper
     using TORTEZA.SysMessagingItems;
     using log4net;
     using MailBee.Mime;
-    using MailBee.SmtpMail;
     using TORTEZA.MailExaminerCommon;
     
     /// <summary>
@@ -340,11 +339,10 @@ namespace TORTEZA.MessagingHelper
                                 m_objLogFile.Error(p_oEx.Message + " >> " + p_oEx.StackTrace);
                             }
 
-                            // Under ExcludeSpecific the null extension always yields false, so no
-                            // regular attachment data is read in that mode. The embedded-message
-                            // branch can also change the flag for later attachments.
+                            // Under ExcludeSpecific each attachment's own extension decides
+                            // whether its data is read.
                             if (p_oAttachFilter != null && p_oAttachFilter.ExcludeSpecific)
-                                IsReadAttachMentData(null, ref l_bFlag, p_oAttachFilter);
+                                IsReadAttachMentData(l_oAttachment.Extension, ref l_bFlag, p_oAttachFilter);
 
                             if (l_bFlag)
                             {
@@ -377,8 +375,8 @@ namespace TORTEZA.MessagingHelper
                                 l_oAttachment.Attachment_Path = l_oAttachment.Attachment_Path.TrimStart('\\');
                             }
                             l_oAttachmentArr.Add(l_oAttachment);
-                            if (attachmentFound != null)
-                                attachmentFound(l_oAttachment);
+                            if (eGetAttachment != null)
+                                eGetAttachment(l_oAttachment);
                             // Cleared so the embedded branch of a later attachment cannot reuse
                             // this object.
                             l_oAttachment = null;
@@ -463,8 +461,8 @@ namespace TORTEZA.MessagingHelper
 
                                     l_oAttachment.EmbeddedMessage = l_MessageInside;
                                     l_oAttachmentArr.Add(l_oAttachment);
-                                    if (attachmentFound != null)
-                                        attachmentFound(l_oAttachment);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(l_oAttachment);
                                 }
                             }
                             catch (Exception p_oEx)

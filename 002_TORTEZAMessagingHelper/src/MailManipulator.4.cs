@@ -15,14 +15,10 @@ using System.Runtime.Remoting.Lifetime;
 using System.Collections;
 using MailBee.Mime;
 using Aspose.Email;
-using TORTEZA.Logger;
 using log4net;
 using System.Security;
 using System.Security.Policy;
 using System.Diagnostics;
-using MailBee.ImapMail;
-using MailBee.Pop3Mail;
-using MailBee.SmtpMail;
 using MailBee;
 using Microsoft.Win32;
 using System.Drawing;
@@ -740,8 +736,8 @@ namespace TORTEZA.MessagingHelper
 
                     out_objReturnedEmail.Attachments.Add(objAttachmentInfo);
                      // Subscribers are notified after each attachment has been added to the list.
-                     if (attachmentFound != null)
-                         attachmentFound(objAttachmentInfo);
+                     if (eGetAttachment != null)
+                         eGetAttachment(objAttachmentInfo);
 
                 }
 
@@ -781,7 +777,7 @@ namespace TORTEZA.MessagingHelper
 
                             // The data of the nested message is set from the Chilkat message,
                             // using the base directory.
-                            SetAttachmentDataFromEmail(objAttachmentInfo, email, p_strAssemblyBaseDirectory);
+                            SetEmbeddedMessageAttachment(objAttachmentInfo, email, p_strAssemblyBaseDirectory);
 
                             if (objAttachmentInfo != null)
                             {
@@ -794,8 +790,8 @@ namespace TORTEZA.MessagingHelper
 
 
                                 out_objReturnedEmail.Attachments.Add(objAttachmentInfo);
-                                if (attachmentFound != null)
-                                    attachmentFound(objAttachmentInfo);
+                                if (eGetAttachment != null)
+                                    eGetAttachment(objAttachmentInfo);
                             }
 
 

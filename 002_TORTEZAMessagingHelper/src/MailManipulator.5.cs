@@ -229,8 +229,8 @@ namespace TORTEZA.MessagingHelper
                             attachmentList.Add(attachment);
                             // Listeners are told only after the attachment is in the list, so a
                             // handler that looks at the list already sees it.
-                            if (attachmentFound != null)
-                                attachmentFound(attachment);
+                            if (eGetAttachment != null)
+                                eGetAttachment(attachment);
                             attachment = null;
                         }
                         else
@@ -289,8 +289,8 @@ namespace TORTEZA.MessagingHelper
                                             attachment.Attachment_Path = sMailOutPutDir + "\\" +fileName;
                                         attachment.EmbeddedMessage = email1;
                                         attachmentList.Add(attachment);
-                                        if (attachmentFound != null)
-                                            attachmentFound(attachment);
+                                        if (eGetAttachment != null)
+                                            eGetAttachment(attachment);
                                      
                                        
                                     }
@@ -519,8 +519,8 @@ namespace TORTEZA.MessagingHelper
                                 attachment.Attachment_Path = sMailOutPutDir + "\\" + outputFileName;
 
                             email.Attachments.Add(attachment);
-                            if (attachmentFound != null)
-                                attachmentFound(attachment);
+                            if (eGetAttachment != null)
+                                eGetAttachment(attachment);
                             attachment = null;
                         }
                         else
@@ -563,8 +563,8 @@ namespace TORTEZA.MessagingHelper
                                         attachment.Attachment_Path = sMailOutPutDir + "\\" + fileName;
                                     attachment.EmbeddedMessage = email1;
                                     email.Attachments.Add(attachment);
-                                    if (attachmentFound != null)
-                                        attachmentFound(attachment);
+                                    if (eGetAttachment != null)
+                                        eGetAttachment(attachment);
                                 }
                             }
                             catch (Exception e)

@@ -13,7 +13,6 @@ using TORTEZA.SysMessagingItems;
 using System.Collections.Generic;
 using System.Collections;
 using MessagingHelper.Utilities;
-using Aspose.Email.Tools;
 
 namespace TORTEZA.MessagingHelper
 {

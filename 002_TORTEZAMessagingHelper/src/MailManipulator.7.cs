@@ -52,7 +52,7 @@ namespace TORTEZA.MessagingHelper
             try
             {
                 objQVHashHelper = new MailHashing.MailHashCalculator();
-                sSHA256HashCode = objQVHashHelper.GetObjectPropertyHash(pObj, psha256HashPropertiesList, TORTEZA.MailExaminerCommon.enum_hash.q10026);
+                sSHA256HashCode = objQVHashHelper.GetObjectPropertyHash(pObj, psha256HashPropertiesList, TORTEZA.MailExaminerCommon.enum_hash.SHA256);
 
             }
             catch (Exception ex)
@@ -289,12 +289,12 @@ namespace TORTEZA.MessagingHelper
 
                                     // The first value goes in first, then each further value is
                                     // added as another header with the same key, in list order.
-                                    f_createMSG.Headers.Add_(Header.Key, (string)Header.Value[0]);
+                                    f_createMSG.Headers.Add(Header.Key, (string)Header.Value[0]);
 
                                     if (Header.Value.Count > 1)
                                     {
                                         for (int i = 1; i < Header.Value.Count; i++)
-                                            f_createMSG.Headers.Add_(Header.Key, (string)Header.Value[i]);
+                                            f_createMSG.Headers.Add(Header.Key, (string)Header.Value[i]);
                                     }
                                 }
                                 catch (Exception)

@@ -244,10 +244,10 @@ namespace TORTEZA.MessagingHelper
 
                                 if (objFileAttachment.IsEmbeded)
                                 {
-                                    // The embedded message is matched by its full type name in
-                                    // lower case. Any other embedded type falls through to the
-                                    // byte-array or path handling below.
-                                    if (objFileAttachment.EmbeddedMessage != null && objFileAttachment.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.messagingitems.messagemapi"))
+                                    // An embedded Mail is matched by its full type name in lower
+                                    // case, as convertEmailItemToMsg does. Any other embedded type
+                                    // falls through to the byte-array or path handling below.
+                                    if (objFileAttachment.EmbeddedMessage != null && objFileAttachment.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
                                     {
                                         int intRandom = 1;
 
@@ -598,13 +598,13 @@ namespace TORTEZA.MessagingHelper
                     // header.
                     switch (p_emailItem.Importance)
                     {
-                        case (System.Net.Mail.MailPriority.High):
+                        case TORTEZA.SysMessagingItems.EImportance.High:
                             objEml.AddHeaderField("Priority", "1");
                             break;
-                        case (System.Net.Mail.MailPriority.Normal):
+                        case TORTEZA.SysMessagingItems.EImportance.Normal:
                             objEml.AddHeaderField("Priority", "3");
                             break;
-                        case (System.Net.Mail.MailPriority.Low):
+                        case TORTEZA.SysMessagingItems.EImportance.Low:
                             objEml.AddHeaderField("Priority", "5");
                             break;
                     }
@@ -671,6 +671,74 @@ namespace TORTEZA.MessagingHelper
             }
 
             return blnResult;
+        }
+
+        /// <summary>
+        /// Parses a transport header block into header name to values, names compared without
+        /// regard to case. A folded line is joined to the header it continues, a name that repeats
+        /// keeps every value in order, and the block ends at the first empty line.
+        /// </summary>
+        public bool getInternetHeaderProps(string p_strHeader, out Dictionary<string, ArrayList> p_dictInternetHeadProps, bool p_bIsGmail)
+        {
+            p_dictInternetHeadProps = new Dictionary<string, ArrayList>(StringComparer.OrdinalIgnoreCase);
+            string strName = null;
+            string strValue = null;
+            try
+            {
+                foreach (string strLine in (p_strHeader + "\n").Replace("\r\n", "\n").Split('\n'))
+                {
+                    if (strName != null && strLine.Length > 0 && (strLine[0] == ' ' || strLine[0] == '\t'))
+                    {
+                        strValue += " " + strLine.Trim();
+                        continue;
+                    }
+                    if (strName != null)
+                    {
+                        if (!p_dictInternetHeadProps.ContainsKey(strName))
+                            p_dictInternetHeadProps.Add(strName, new ArrayList());
+                        p_dictInternetHeadProps[strName].Add(strValue);
+                    }
+                    if (strLine.Length == 0)
+                        break;
+                    int intColon = strLine.IndexOf(':');
+                    strName = intColon > 0 ? strLine.Substring(0, intColon).Trim() : null;
+                    strValue = intColon > 0 ? strLine.Substring(intColon + 1).Trim() : null;
+                }
+                return true;
+            }
+            catch (Exception excep)
+            {
+                m_objLogFile.Error(excep.Message + " - " + excep.StackTrace);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Adds the headers of the dictionary to the EML, every value of a repeated name in order,
+        /// as addDictValuesToMsgHeader does for MSG. The address, subject, date and MIME structure
+        /// headers are left to the fields the converter sets, Content-Type too unless
+        /// p_bAddContenTypeToHeader is set; empty values are skipped. True when any header was added.
+        /// </summary>
+        public bool addDictValuesToEmlHeader(Dictionary<string, ArrayList> p_dictInternetHeadProps, ref Chilkat.Email f_createEML, bool p_bAddContenTypeToHeader)
+        {
+            if (f_createEML == null || p_dictInternetHeadProps == null)
+                return false;
+
+            bool bAddedHeaders = false;
+            List<string> lstSetByConverter = new List<string>() { "from", "to", "cc", "bcc", "subject", "date", "mime-version", "content-transfer-encoding" };
+            foreach (KeyValuePair<string, ArrayList> Header in p_dictInternetHeadProps)
+            {
+                if (Header.Value == null || lstSetByConverter.Contains(Header.Key.ToLower()))
+                    continue;
+                if (!p_bAddContenTypeToHeader && Header.Key.ToLower() == "content-type")
+                    continue;
+                foreach (object objValue in Header.Value)
+                {
+                    if (!String.IsNullOrEmpty((string)objValue))
+                        bAddedHeaders = f_createEML.AddHeaderField(Header.Key, (string)objValue) || bAddedHeaders;
+                }
+            }
+            return bAddedHeaders;
         }
 
         private void ConvertEmlToMsg(string p_OuputfileName, string p_emlFilePath)

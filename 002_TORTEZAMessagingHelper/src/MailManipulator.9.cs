@@ -9,7 +9,6 @@ using System.Runtime.CompilerServices;
 using log4net;
 using TORTEZA.MailExaminerCommon;
 using TORTEZA.SysMessagingItems;
-using TORTEZA.Logger;
 using System.Text.RegularExpressions;
 
 namespace TORTEZA.MessagingHelper
@@ -368,7 +367,7 @@ namespace TORTEZA.MessagingHelper
                         string weekDays = objWeekly.WeekDays;
                         // WeekDays is passed by ref, so the normalized form of the day list is
                         // what appears in the text.
-                        NormalizeKeyList(ref weekDays);
+                        FormatMailTypeList(ref weekDays);
                         //Recurring forever
                         if (objWeekly.NoEndDate == true)
                         {
@@ -410,18 +409,18 @@ namespace TORTEZA.MessagingHelper
                                 // call.
                                 if (objMonthly.RepeatforUnit == null)
                                 {
-                                    objMonthly.RepeatforUnit = ResolveCodeName(objMonthly.Week);
+                                    objMonthly.RepeatforUnit = GetMailTypeCode(objMonthly.Week);
                                 }
                                 if (interval1 > 1)
                                 {
                                     string weekDay1 = "";
-                                    weekDay1 = MapTokenList(objMonthly.Week_Day);
+                                    weekDay1 = ResolveMailTypes(objMonthly.Week_Day);
                                     recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay1 + " of every " + interval1.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString() + "; " + timeString;
                                 }
                                 else
                                 {
                                     string weekDay1 = "";
-                                    weekDay1 = MapTokenList(objMonthly.Week_Day);
+                                    weekDay1 = ResolveMailTypes(objMonthly.Week_Day);
                                     // Unlike the other branches, no space is inserted between the
                                     // unit and the weekday in this text.
                                     recurrenceString = "The " + objMonthly.RepeatforUnit + weekDay1 + " of every month from " + objStartDateTime.ToShortDateString() + "; " + timeString;
@@ -444,19 +443,19 @@ namespace TORTEZA.MessagingHelper
                             {
                                 if (objMonthly.RepeatforUnit == null)
                                 {
-                                    objMonthly.RepeatforUnit = ResolveCodeName(objMonthly.Week);
+                                    objMonthly.RepeatforUnit = GetMailTypeCode(objMonthly.Week);
                                 }
                                 if (interval1 > 1)
                                 {
                                     string weekDay = "";
-                                    weekDay = MapTokenList(objMonthly.Week_Day);
+                                    weekDay = ResolveMailTypes(objMonthly.Week_Day);
                                     recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every " + interval1.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString()
                                         + " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 }
                                 else
                                 {
                                     string weekDay = "";
-                                    weekDay = MapTokenList(objMonthly.Week_Day);
+                                    weekDay = ResolveMailTypes(objMonthly.Week_Day);
                                     recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every month " + "valid UNTIL " + objStartDateTime.ToShortDateString() +
                                         " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 }

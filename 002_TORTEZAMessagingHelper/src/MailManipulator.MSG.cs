@@ -132,7 +132,7 @@ namespace TORTEZA.MessagingHelper
                 }
 
                 // Folder
-                pMail.FolderPath = p_strFolderPath;
+                pMail.m_strFolderPath = p_strFolderPath;
 
                 //Subject,Topic
                 try
@@ -290,10 +290,10 @@ namespace TORTEZA.MessagingHelper
                                     objAttachment.IsEmbeded = true;
                                     objAttachment.FileNameLong = oattach.LongFileName;
                                     objAttachment.Attachment_ID = new AttachmentID(
-                                        pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID,
-                                        pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strMailboxID,
-                                        pMail.m_objMail_ID.m_objFolderID.m_strFolderID,
-                                        pMail.m_objMail_ID.m_strMailID,
+                                        pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
+                                        pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
+                                        pMail.m_objMailID.m_objFolderID.m_strFolderID,
+                                        pMail.m_objMailID.m_strMailID,
                                         nIndex.ToString());
                                     objAttachment.Attachment_Path = BuildAttachmentPath(
                                         p_strTempPath,
@@ -317,9 +317,9 @@ namespace TORTEZA.MessagingHelper
                                             var mailItem = new Mail();
                                             objEmbeddedEML.LoadEml(objAttachment.Attachment_Path);
                                             mailItem.m_objMailID = new MailID(
-                                                pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID,
-                                                pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strMailboxID,
-                                                pMail.m_objMail_ID.m_objFolderID.m_strFolderID,
+                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
+                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
+                                                pMail.m_objMailID.m_objFolderID.m_strFolderID,
                                                 Guid.NewGuid().ToString());
                                             // TryConvertEmail sets mailItem through an out
                                             // parameter. The value stored in EmbeddedMessage is
@@ -346,9 +346,9 @@ namespace TORTEZA.MessagingHelper
                                                 // the same reader, mailbox and folder as its parent.
                                                 objEmbeddedMSG = new Mail();
                                                 objEmbeddedMSG.m_objMailID = new MailID(
-                                                    pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID,
-                                                    pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strMailboxID,
-                                                    pMail.m_objMail_ID.m_objFolderID.m_strFolderID,
+                                                    pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
+                                                    pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
+                                                    pMail.m_objMailID.m_objFolderID.m_strFolderID,
                                                     Guid.NewGuid().ToString());
                                                 // This recurses into the full MSG path, so messages
                                                 // nested inside this one are handled the same way.
@@ -384,10 +384,10 @@ namespace TORTEZA.MessagingHelper
                                 objAttachment.AsArray = oattach.BinaryData;
                                 objAttachment.FileNameLong = oattach.LongFileName;
                                 objAttachment.Attachment_ID = new AttachmentID(
-                                    pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strReaderID,
-                                    pMail.m_objMail_ID.m_objFolderID.m_objMailboxId.m_strMailboxID,
-                                    pMail.m_objMail_ID.m_objFolderID.m_strFolderID,
-                                    pMail.m_objMail_ID.m_strMailID,
+                                    pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
+                                    pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
+                                    pMail.m_objMailID.m_objFolderID.m_strFolderID,
+                                    pMail.m_objMailID.m_strMailID,
                                     nIndex.ToString());
                                 objAttachment.Attachment_Path = BuildAttachmentPath(
                                     p_strTempPath,

@@ -66,6 +66,8 @@ namespace TORTEZA.MessagingHelper
 
             eGetAttachment = null;
 
+            GetMD5PropertyList();
+
             // Only this constructor applies the licence. The list-taking constructor skips it.
             ValidateAsposeLicense();//apply license at this point of time...
 

@@ -37,11 +37,11 @@ namespace TORTEZA.MessagingHelper
             {
                 if (FilePath.ToLower().EndsWith(".jpg"))
                 {
-                    m_FileType = FileType.PDF;
+                    m_FileType = FileType.JpegImage;
                 }
                 else if (FilePath.ToLower().EndsWith(".tiff") || FilePath.ToLower().EndsWith(".tif"))
                 {
-                    m_FileType = FileType.JpegImage;
+                    m_FileType = FileType.Office;
                 }
                 else if (FilePath.ToLower().EndsWith(".png") ||FilePath.ToLower().EndsWith(".gif")
                     || FilePath.ToLower().EndsWith(".bmp") || FilePath.ToLower().EndsWith(".jfif")|| FilePath.ToLower().EndsWith(".dib")
@@ -50,13 +50,13 @@ namespace TORTEZA.MessagingHelper
                     || FilePath.ToLower().EndsWith(".xbm")|| FilePath.ToLower().EndsWith(".heic")|| FilePath.ToLower().EndsWith(".heif")
                     || FilePath.ToLower().EndsWith(".svg")|| FilePath.ToLower().EndsWith(".webp"))
                 {
-                    m_FileType = FileType.Office;
+                    m_FileType = FileType.Image;
                 }
                 else if (FilePath.ToLower().EndsWith(".pdf") || FilePath.ToLower().EndsWith(".pdfFormat")
                     || FilePath.ToLower().EndsWith(".txt")||FilePath.ToLower().EndsWith(".text")
                     || FilePath.ToLower().EndsWith(".epsp"))
                 {
-                    m_FileType = FileType.Image;
+                    m_FileType = FileType.PDF;
                 }
 
                 switch (m_FileType)
