@@ -23,8 +23,10 @@ namespace Chilkat
         private readonly List<MimeEntity> m_lstAttachments = new List<MimeEntity>();
         private readonly List<MimeEntity> m_lstRelated = new List<MimeEntity>();
 
+        /// <summary>A new message carries no Message-ID until one is added.</summary>
         public Email()
         {
+            m_objMessage.Headers.Remove(HeaderId.MessageId);
         }
 
         private Email(MimeMessage p_objMessage)

@@ -448,10 +448,9 @@ namespace TORTEZA.MessagingHelper
                 {
 
                     // When the list has semicolons, it is split on commas if it also has commas,
-                    // and otherwise split on semicolons only if it has colons. A list with
-                    // semicolons but neither of these adds nothing here. Each part has its colons
-                    // removed and one colon appended, and the result is used as both name and
-                    // address.
+                    // and otherwise split on semicolons if it has colons. Each such part has its
+                    // colons removed and one colon appended, and the result is used as both name
+                    // and address. A list with semicolons alone is added as a plain address list.
                     if (p_emailItem.BCC.Contains(";"))
                     {
                         if (p_emailItem.BCC.Contains(","))
@@ -480,6 +479,8 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
+                        else
+                            objEml.AddMultipleBcc(p_emailItem.BCC.Replace(';', ','));
                     }
                     else if (p_emailItem.BCC.Contains(":") || p_emailItem.BCC.Contains(","))
                     {
@@ -520,6 +521,8 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
+                        else
+                            objEml.AddMultipleCC(p_emailItem.CC.Replace(';', ','));
                     }
                     else if (p_emailItem.CC.Contains(":") || p_emailItem.CC.Contains(","))
                     {
@@ -559,6 +562,8 @@ namespace TORTEZA.MessagingHelper
                                 }
                             }
                         }
+                        else
+                            objEml.AddMultipleTo(p_emailItem.To.Replace(';', ','));
                     }
                     else if (p_emailItem.To.Contains(":") || p_emailItem.To.Contains(","))
                     {
