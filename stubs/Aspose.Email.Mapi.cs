@@ -340,6 +340,10 @@ namespace Aspose.Email.Mapi
                 objEmail.TransportMessageHeadersText = Properties.TryGetValue(MapiPropertyTag.PR_TRANSPORT_MESSAGE_HEADERS, out objProperty) ? objProperty.AsString() : TransportMessageHeaders;
                 if (Properties.TryGetValue(MapiPropertyTag.PR_SENSITIVITY, out objProperty))
                     objEmail.AddProperty(PropertyTags.PR_SENSITIVITY, (int)objProperty.AsLong(), PropertyFlags.PROPATTR_READABLE | PropertyFlags.PROPATTR_WRITABLE);
+                if (Properties.TryGetValue(MapiPropertyTag.PR_CREATION_TIME, out objProperty))
+                    objEmail.AddProperty(PropertyTags.PR_CREATION_TIME, DateTime.FromFileTimeUtc(BitConverter.ToInt64(objProperty.Data, 0)), PropertyFlags.PROPATTR_READABLE);
+                if (Properties.TryGetValue(MapiPropertyTag.PR_LAST_MODIFICATION_TIME, out objProperty))
+                    objEmail.AddProperty(PropertyTags.PR_LAST_MODIFICATION_TIME, DateTime.FromFileTimeUtc(BitConverter.ToInt64(objProperty.Data, 0)), PropertyFlags.PROPATTR_READABLE);
                 if (Categories != null && Categories.Length > 0)
                     objEmail.AddProperty(NamedPropertyTags.PidNameKeywords, Categories);
                 foreach (MapiAttachment objAttachment in Attachments)

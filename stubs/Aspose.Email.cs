@@ -58,12 +58,12 @@ namespace Aspose.Email
             if (MailboxAddress.TryParse(p_strAddress ?? string.Empty, out objParsed))
             {
                 Address = objParsed.Address;
-                DisplayName = p_strDisplayName ?? objParsed.Name ?? string.Empty;
+                DisplayName = (p_strDisplayName ?? objParsed.Name ?? string.Empty).Trim();
             }
             else if (p_bIgnoreSmtpCheck)
             {
-                Address = p_strAddress ?? string.Empty;
-                DisplayName = p_strDisplayName ?? string.Empty;
+                Address = (p_strAddress ?? string.Empty).Trim();
+                DisplayName = (p_strDisplayName ?? string.Empty).Trim();
             }
             else
                 throw new FormatException("Not a mail address: " + p_strAddress);

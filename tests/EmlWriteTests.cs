@@ -19,6 +19,8 @@ public class EmlWriteTests
             CC = "eve@example.com, fay@example.com",
             HTMLBody = "<p>html body</p><img src=\"cid:logo@test\">",
             Categories = "Red; Blue",
+            CreationTime = new System.DateTime(2026, 2, 3, 4, 5, 6),
+            LastModificationTime = new System.DateTime(2026, 2, 3, 4, 5, 7),
             Attachments = new ArrayList
             {
                 new Attachment { FileName = "report.pdf", Extension = ".pdf", AsArray = TestFiles.PdfBytes },

@@ -1,0 +1,74 @@
+using System.IO;
+using System.Linq;
+using TORTEZA.MailExaminerCommon;
+using TORTEZA.MessagingHelper;
+using TORTEZA.SysMessagingItems;
+using Xunit;
+
+public class MsgTests
+{
+    [Fact]
+    public void WrittenMsgReadsBackWithRecipientsBodyAttachmentAndNestedMessage()
+    {
+        Mail objMail = EmlWriteTests.NewMail("Quarterly report");
+        objMail.To = "Bob <bob@example.com>; Dan <dan@example.com>";
+        Attachment objNested = objMail.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
+        objNested.FileName = "inner.msg";
+        objNested.Extension = ".msg";
+        string strFolder = TestFiles.NewFolder();
+        string strPath = Path.Combine(strFolder, "out.msg");
+
+        Assert.True(new MailManipulator().convertEmailItemToMsg(ref objMail, strPath, TestFiles.NewFolder()));
+        Assert.Equal(new[] { strPath }, Directory.GetFiles(strFolder));
+
+        Mail objRead = new Mail();
+        Assert.True(new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), null, ref objRead));
+        Assert.Equal("Quarterly report", objRead.Subject);
+        Assert.Equal("Alice", objRead.SenderName);
+        Assert.Equal("alice@example.com", objRead.SenderEmailAddress);
+        Assert.Equal("Bob; Dan", objRead.To);
+        Assert.Equal("eve@example.com; fay@example.com", objRead.CC);
+        Assert.Contains("html body", objRead.HTMLBody);
+        Attachment[] arRead = objRead.Attachments.Cast<Attachment>().ToArray();
+        Assert.Equal(TestFiles.PdfBytes, arRead.Single(a => a.FileName == "report.pdf").AsArray);
+        Mail objInner = (Mail)arRead.Single(a => a.IsEmbeded).EmbeddedMessage;
+        Assert.Equal("Inner note", objInner.Subject);
+        Assert.Equal("inner body", objInner.Body.Trim());
+    }
+
+    [Fact]
+    public void FilterThatExcludesAllLeavesNestedMessagesUnparsed()
+    {
+        Mail objMail = EmlWriteTests.NewMail("filtered");
+        Attachment objNested = objMail.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
+        objNested.FileName = "inner.msg";
+        objNested.Extension = ".msg";
+        string strPath = Path.Combine(TestFiles.NewFolder(), "out.msg");
+        new MailManipulator().convertEmailItemToMsg(ref objMail, strPath, TestFiles.NewFolder());
+
+        Mail objRead = null;
+        new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), new AttachFilterOptions { ExcludeAll = true }, ref objRead);
+
+        Attachment objReadNested = objRead.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
+        Assert.Null(objReadNested.EmbeddedMessage);
+        Assert.True(objReadNested.FileSize > 0);
+    }
+
+    [Fact]
+    public void RtfConvertsToHtmlThroughAspose()
+    {
+        MailManipulator objManipulator = new MailManipulator();
+
+        Assert.Contains("Hello", objManipulator.Convert_RTF_to_HTML_UsingAspose(@"{\rtf1\ansi Hello \b world\b0.}"));
+        Assert.Equal(string.Empty, objManipulator.Convert_RTF_to_HTML_UsingAspose("not rtf at all"));
+    }
+
+    [Fact]
+    public void LicenceFileIsRefused()
+    {
+        string strLicence = Path.Combine(TestFiles.NewFolder(), "Aspose.Total.lic");
+        File.WriteAllText(strLicence, "<License><Data><LicensedTo>anyone</LicensedTo></Data></License>");
+
+        Assert.False(new FileProtection().IsValidAsposeLicense(strLicence));
+    }
+}
