@@ -72,3 +72,20 @@ public class MsgTests
         Assert.False(new FileProtection().IsValidAsposeLicense(strLicence));
     }
 }
+
+public class ReleaseTests
+{
+    [Fact]
+    public void ReleaseDeletesTheFilesANestedConversionLeft()
+    {
+        Mail objMail = EmlWriteTests.NewMail("nested");
+        string strFolder = TestFiles.NewFolder();
+        MailManipulator objManipulator = new MailManipulator();
+
+        Assert.True(objManipulator.convertEmailItemToMsg(ref objMail, Path.Combine(strFolder, "out.msg"), TestFiles.NewFolder(), 1));
+        Assert.Equal(4, Directory.GetFiles(strFolder).Length);
+
+        objManipulator.release_attachment_Data();
+        Assert.Empty(Directory.GetFiles(strFolder));
+    }
+}

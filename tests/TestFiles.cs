@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 using MimeKit;
 
 /// <summary>
@@ -62,5 +63,87 @@ internal static class TestFiles
             objMessage.WriteTo(objStream);
             return objStream.ToArray();
         }
+    }
+
+    /// <summary>A JPEG whose EXIF block (APP1) holds a Make and a Model.</summary>
+    internal static byte[] JpegWithExif(string p_strMake, string p_strModel)
+    {
+        byte[] arJpeg;
+        using (Bitmap objBitmap = new Bitmap(8, 8))
+        using (MemoryStream objStream = new MemoryStream())
+        {
+            objBitmap.Save(objStream, ImageFormat.Jpeg);
+            arJpeg = objStream.ToArray();
+        }
+        byte[] arMake = Encoding.ASCII.GetBytes(p_strMake + "\0"), arModel = Encoding.ASCII.GetBytes(p_strModel + "\0");
+        MemoryStream objTiff = new MemoryStream();
+        BinaryWriter objWriter = new BinaryWriter(objTiff);
+        objWriter.Write(Encoding.ASCII.GetBytes("II"));
+        objWriter.Write((short)42);
+        objWriter.Write(8);
+        objWriter.Write((short)2);
+        int iData = 8 + 2 + 2 * 12 + 4;
+        foreach (var objEntry in new[] { Tuple.Create((short)0x010F, arMake), Tuple.Create((short)0x0110, arModel) })
+        {
+            objWriter.Write(objEntry.Item1);
+            objWriter.Write((short)2);
+            objWriter.Write(objEntry.Item2.Length);
+            objWriter.Write(iData);
+            iData += objEntry.Item2.Length;
+        }
+        objWriter.Write(0);
+        objWriter.Write(arMake);
+        objWriter.Write(arModel);
+        byte[] arExif = Encoding.ASCII.GetBytes("Exif\0\0");
+        int iLength = 2 + arExif.Length + (int)objTiff.Length;
+        MemoryStream objResult = new MemoryStream();
+        objResult.Write(arJpeg, 0, 2);
+        objResult.Write(new byte[] { 0xFF, 0xE1, (byte)(iLength >> 8), (byte)iLength }, 0, 4);
+        objResult.Write(arExif, 0, arExif.Length);
+        objTiff.WriteTo(objResult);
+        objResult.Write(arJpeg, 2, arJpeg.Length - 2);
+        return objResult.ToArray();
+    }
+
+    /// <summary>The bytes of a summary information property set with a title and an author.</summary>
+    internal static byte[] SummaryInformation(string p_strTitle, string p_strAuthor)
+    {
+        MemoryStream objValues = new MemoryStream();
+        BinaryWriter objValueWriter = new BinaryWriter(objValues);
+        int[] arOffsets = new int[3];
+        arOffsets[0] = 32;
+        objValueWriter.Write((short)2);
+        objValueWriter.Write((short)0);
+        objValueWriter.Write((short)1252);
+        objValueWriter.Write((short)0);
+        string[] arTexts = { p_strTitle, p_strAuthor };
+        for (int i = 0; i < 2; i++)
+        {
+            arOffsets[i + 1] = 32 + (int)objValues.Length;
+            byte[] arText = Encoding.ASCII.GetBytes(arTexts[i] + "\0");
+            objValueWriter.Write(30);
+            objValueWriter.Write(arText.Length);
+            objValueWriter.Write(arText);
+            objValueWriter.Write(new byte[(4 - arText.Length % 4) % 4]);
+        }
+        MemoryStream objResult = new MemoryStream();
+        BinaryWriter objWriter = new BinaryWriter(objResult);
+        objWriter.Write((ushort)0xFFFE);
+        objWriter.Write((short)0);
+        objWriter.Write(0x00020105);
+        objWriter.Write(new byte[16]);
+        objWriter.Write(1);
+        objWriter.Write(new Guid("F29F85E0-4FF9-1068-AB91-08002B27B3D9").ToByteArray());
+        objWriter.Write(48);
+        objWriter.Write(32 + (int)objValues.Length);
+        objWriter.Write(3);
+        int[] arIds = { 1, 2, 4 };
+        for (int i = 0; i < 3; i++)
+        {
+            objWriter.Write(arIds[i]);
+            objWriter.Write(arOffsets[i]);
+        }
+        objValues.WriteTo(objResult);
+        return objResult.ToArray();
     }
 }
