@@ -10,6 +10,16 @@ public class EmlReadTests
 {
     private static List<Attachment> Attachments(Mail p_objMail) => p_objMail.Attachments.Cast<Attachment>().ToList();
 
+    private static void AssertFullMailFields(Mail p_objMail)
+    {
+        Assert.Equal("Quarterly report", p_objMail.Subject);
+        Assert.Equal("alice@example.com", p_objMail.SenderEmailAddress);
+        Assert.Equal("\"Bob\" <bob@example.com>, \"Dan\" <dan@example.com>", p_objMail.To);
+        Assert.Equal("\"Eve\" <eve@example.com>", p_objMail.CC);
+        Assert.Equal("plain body", p_objMail.Body.Trim());
+        Assert.Contains("html body", p_objMail.HTMLBody);
+    }
+
     private static MailManipulator Read(string p_strPath, AttachFilterOptions p_objFilter, List<Attachment> p_lstRaised)
     {
         MailManipulator objManipulator = new MailManipulator();
@@ -28,13 +38,8 @@ public class EmlReadTests
 
         Mail objMail = Read(strPath, null, lstRaised).m_objMail;
 
-        Assert.Equal("Quarterly report", objMail.Subject);
+        AssertFullMailFields(objMail);
         Assert.Equal("Alice", objMail.SenderName);
-        Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
-        Assert.Equal("\"Bob\" <bob@example.com>, \"Dan\" <dan@example.com>", objMail.To);
-        Assert.Equal("\"Eve\" <eve@example.com>", objMail.CC);
-        Assert.Equal("plain body", objMail.Body.Trim());
-        Assert.Contains("html body", objMail.HTMLBody);
         List<Attachment> lstAttachments = Attachments(objMail);
         Assert.Equal(new[] { "logo.png", "report.pdf", "inner.eml" }, lstAttachments.Select(a => a.FileName));
         Assert.True(lstAttachments[0].Hidden);
@@ -51,12 +56,7 @@ public class EmlReadTests
         Assert.True(objManipulator.MailHeaderPropertiesMappingUsingChilkat(TestFiles.FullMail(), "folder", TestFiles.NewFolder()));
         Mail objMail = objManipulator.m_objMail;
 
-        Assert.Equal("Quarterly report", objMail.Subject);
-        Assert.Equal("alice@example.com", objMail.SenderEmailAddress);
-        Assert.Equal("\"Bob\" <bob@example.com>, \"Dan\" <dan@example.com>", objMail.To);
-        Assert.Equal("\"Eve\" <eve@example.com>", objMail.CC);
-        Assert.Equal("plain body", objMail.Body.Trim());
-        Assert.Contains("html body", objMail.HTMLBody);
+        AssertFullMailFields(objMail);
         List<Attachment> lstAttachments = Attachments(objMail);
         Assert.Equal(new[] { "report.pdf", "logo.png", "inner.eml" }, lstAttachments.Select(a => a.FileName));
         Assert.Equal(TestFiles.PdfBytes, lstAttachments[0].AsArray);

@@ -7,14 +7,20 @@ using Xunit;
 
 public class MsgTests
 {
-    [Fact]
-    public void WrittenMsgReadsBackWithRecipientsBodyAttachmentAndNestedMessage()
+    private static Mail NewMailWithNestedMsg(string p_strSubject)
     {
-        Mail objMail = EmlWriteTests.NewMail("Quarterly report");
-        objMail.To = "Bob <bob@example.com>; Dan <dan@example.com>";
+        Mail objMail = EmlWriteTests.NewMail(p_strSubject);
         Attachment objNested = objMail.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
         objNested.FileName = "inner.msg";
         objNested.Extension = ".msg";
+        return objMail;
+    }
+
+    [Fact]
+    public void WrittenMsgReadsBackWithRecipientsBodyAttachmentAndNestedMessage()
+    {
+        Mail objMail = NewMailWithNestedMsg("Quarterly report");
+        objMail.To = "Bob <bob@example.com>; Dan <dan@example.com>";
         string strFolder = TestFiles.NewFolder();
         string strPath = Path.Combine(strFolder, "out.msg");
 
@@ -39,10 +45,7 @@ public class MsgTests
     [Fact]
     public void FilterThatExcludesAllLeavesNestedMessagesUnparsed()
     {
-        Mail objMail = EmlWriteTests.NewMail("filtered");
-        Attachment objNested = objMail.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
-        objNested.FileName = "inner.msg";
-        objNested.Extension = ".msg";
+        Mail objMail = NewMailWithNestedMsg("filtered");
         string strPath = Path.Combine(TestFiles.NewFolder(), "out.msg");
         new MailManipulator().convertEmailItemToMsg(ref objMail, strPath, TestFiles.NewFolder());
 
