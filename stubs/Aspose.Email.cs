@@ -163,17 +163,7 @@ namespace Aspose.Email
             objMessage.CC.AddRange(objMime.Cc.Mailboxes.Select(m => new MailAddress(m.Address, m.Name ?? string.Empty, true)));
             objMessage.Bcc.AddRange(objMime.Bcc.Mailboxes.Select(m => new MailAddress(m.Address, m.Name ?? string.Empty, true)));
             foreach (MimeEntity objPart in objMime.Attachments)
-            {
-                string strName = objPart.ContentDisposition?.FileName ?? objPart.ContentType.Name ?? "attachment";
-                using (MemoryStream objStream = new MemoryStream())
-                {
-                    if (objPart is MessagePart objMessagePart)
-                        objMessagePart.Message.WriteTo(objStream);
-                    else
-                        ((MimePart)objPart).Content.DecodeTo(objStream);
-                    objMessage.Attachments.Add(new Attachment(strName, objStream.ToArray()) { ContentId = objPart.ContentId });
-                }
-            }
+                objMessage.Attachments.Add(new Attachment(StubSupport.MimeParts.FileName(objPart) ?? "attachment", StubSupport.MimeParts.Data(objPart)) { ContentId = objPart.ContentId });
             return objMessage;
         }
 
