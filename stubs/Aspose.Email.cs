@@ -151,7 +151,7 @@ namespace Aspose.Email
             MailMessage objMessage = new MailMessage
             {
                 MessageId = objMime.MessageId,
-                Date = objMime.Date.LocalDateTime,
+                Date = StubSupport.MimeParts.LocalDate(objMime),
                 Subject = objMime.Subject,
                 Body = objMime.TextBody,
                 HtmlBody = objMime.HtmlBody

@@ -86,7 +86,7 @@ namespace Chilkat
         /// <summary>The Date header in local time, or DateTime.MinValue without one.</summary>
         public DateTime LocalDate
         {
-            get => m_objMessage.Headers[HeaderId.Date] == null ? DateTime.MinValue : m_objMessage.Date.LocalDateTime;
+            get => MimeParts.LocalDate(m_objMessage);
             set => m_objMessage.Date = new DateTimeOffset(value);
         }
 

@@ -71,15 +71,7 @@ namespace MailBee.Mime
         /// <summary>The Date header, or DateTime.MinValue without one.</summary>
         public DateTime Date => DateSent;
 
-        public DateTime DateSent
-        {
-            get
-            {
-                if (m_objMessage == null || m_objMessage.Headers[HeaderId.Date] == null)
-                    return DateTime.MinValue;
-                return m_objMessage.Date.LocalDateTime;
-            }
-        }
+        public DateTime DateSent => MimeParts.LocalDate(m_objMessage);
 
         /// <summary>The date of the newest Received header, or DateTime.MinValue.</summary>
         public DateTime DateReceived

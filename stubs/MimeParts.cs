@@ -89,6 +89,14 @@ namespace StubSupport
             }
         }
 
+        /// <summary>The Date header in local time, or DateTime.MinValue without one.</summary>
+        internal static System.DateTime LocalDate(MimeMessage p_objMessage)
+        {
+            if (p_objMessage == null || p_objMessage.Headers[HeaderId.Date] == null)
+                return System.DateTime.MinValue;
+            return p_objMessage.Date.LocalDateTime;
+        }
+
         /// <summary>The charset of the message's first text body part, or null.</summary>
         internal static string Charset(MimeMessage p_objMessage)
         {
