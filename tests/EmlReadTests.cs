@@ -44,6 +44,7 @@ public class EmlReadTests
         Assert.Equal(new[] { "logo.png", "report.pdf", "inner.eml" }, lstAttachments.Select(a => a.FileName));
         Assert.True(lstAttachments[0].Hidden);
         Assert.Equal(TestFiles.PdfBytes, lstAttachments[1].AsArray);
+        Assert.Equal(@"folder\report.pdf", lstAttachments[1].Attachment_Path);
         Assert.Equal("Inner note", ((Mail)lstAttachments[2].EmbeddedMessage).Subject);
         Assert.Equal(lstAttachments, lstRaised);
         Assert.False(string.IsNullOrEmpty(objMail.MD5));
@@ -53,7 +54,10 @@ public class EmlReadTests
     public void ChilkatMappingOfTheSameBytesFillsTheSameFields()
     {
         MailManipulator objManipulator = new MailManipulator();
-        Assert.True(objManipulator.MailHeaderPropertiesMappingUsingChilkat(TestFiles.FullMail(), "folder", TestFiles.NewFolder()));
+        objManipulator.m_objMail.m_objMailID = new MailID("reader", "mailbox", "folder", "mail-1");
+        string strPath = Path.Combine(TestFiles.NewFolder(), "full.eml");
+        File.WriteAllBytes(strPath, TestFiles.FullMail());
+        Assert.True(objManipulator.MailHeaderPropertiesMappingUsingChilkat(File.ReadAllBytes(strPath), "folder", TestFiles.NewFolder()));
         Mail objMail = objManipulator.m_objMail;
 
         AssertFullMailFields(objMail);
@@ -63,6 +67,8 @@ public class EmlReadTests
         Assert.True(lstAttachments[1].Hidden);
         Assert.False(lstAttachments[0].Hidden);
         Assert.Equal("Inner note", ((Mail)lstAttachments[2].EmbeddedMessage).Subject);
+        foreach (Attachment objAttachment in lstAttachments)
+            Assert.Equal(objAttachment.FileName, objManipulator.GetAttachmentUsingChilkat(strPath, objAttachment.Attachment_ID, "folder", TestFiles.NewFolder()).FileName);
     }
 
     [Fact]

@@ -22,10 +22,11 @@ public class MetaDataTests
         using (FileStream objFile = File.Create(strPath))
         {
             Document objDocument = new Document();
-            PdfWriter.GetInstance(objDocument, objFile);
+            PdfWriter objWriter = PdfWriter.GetInstance(objDocument, objFile);
             objDocument.AddAuthor("Alice");
             objDocument.AddTitle("Plan");
             objDocument.Open();
+            objWriter.Info.Put(PdfName.Creationdate, new PdfString("D:20200102030405"));
             objDocument.Add(new Paragraph("page one"));
             objDocument.NewPage();
             objDocument.Add(new Paragraph("page two"));
@@ -37,6 +38,8 @@ public class MetaDataTests
         Assert.Equal(FileType.PDF, objPdf.AttchmentType);
         Assert.Equal("Alice", objPdf.author);
         Assert.Equal("Plan", objPdf.title);
+        Assert.StartsWith("iTextSharp", objPdf.pdfProducer);
+        Assert.Equal(new System.DateTime(2020, 1, 2, 3, 4, 5), objPdf.CreationDate);
         Assert.Equal(2, objPdf.PDFPages);
         Assert.False(string.IsNullOrEmpty(objPdf.PdfVersion));
         Assert.Equal("plan.pdf", objPdf.FileName);
@@ -60,6 +63,7 @@ public class MetaDataTests
     {
         JpegImageProperties objJpeg = Assert.IsType<JpegImageProperties>(new MetaDataReader().ReadAttachmentMetaData(Write("photo.jpg", TestFiles.JpegWithExif("Acme", "Cam 1"))));
 
+        Assert.Equal(FileType.JpegImage, objJpeg.AttchmentType);
         Assert.Equal("Acme", objJpeg.Make);
         Assert.Equal("Cam 1", objJpeg.Model);
         Assert.Equal("photo.jpg", objJpeg.FileName);

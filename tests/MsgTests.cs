@@ -7,7 +7,7 @@ using Xunit;
 
 public class MsgTests
 {
-    private static Mail NewMailWithNestedMsg(string p_strSubject)
+    internal static Mail NewMailWithNestedMsg(string p_strSubject)
     {
         Mail objMail = EmlWriteTests.NewMail(p_strSubject);
         Attachment objNested = objMail.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded);
@@ -40,6 +40,14 @@ public class MsgTests
         Mail objInner = (Mail)arRead.Single(a => a.IsEmbeded).EmbeddedMessage;
         Assert.Equal("Inner note", objInner.Subject);
         Assert.Equal("inner body", objInner.Body.Trim());
+
+        Mail objWithEml = EmlWriteTests.NewMail("eml inside");
+        new MailManipulator().convertEmailItemToMsg(ref objWithEml, strPath, TestFiles.NewFolder());
+        objRead = new Mail { m_objMailID = new MailID("reader", "mailbox", "folder-7", "mail-1") };
+        new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), null, ref objRead);
+        Mail objInnerEml = (Mail)objRead.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded).EmbeddedMessage;
+        Assert.Equal("Inner note", objInnerEml.Subject);
+        Assert.Equal("folder-7", objInnerEml.m_objMailID.m_objFolderID.m_strFolderID);
     }
 
     [Fact]
@@ -90,5 +98,13 @@ public class ReleaseTests
 
         objManipulator.release_attachment_Data();
         Assert.Empty(Directory.GetFiles(strFolder));
+
+        Mail objNested = MsgTests.NewMailWithNestedMsg("after release");
+        string strPath = Path.Combine(strFolder, "again.msg");
+        Assert.True(objManipulator.convertEmailItemToMsg(ref objNested, strPath, TestFiles.NewFolder()));
+        Assert.Equal(new[] { strPath }, Directory.GetFiles(strFolder));
+        Mail objRead = null;
+        new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), null, ref objRead);
+        Assert.Equal("Inner note", ((Mail)objRead.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded).EmbeddedMessage).Subject);
     }
 }

@@ -34,8 +34,7 @@ public class TextTests
         string strBody = "<p><img src=\"one.png\" alt=\"1\"><img src=\"two.png\"></p>";
         Hashtable objIds = new Hashtable { { 0, "first@id" }, { 1, "second@id" } };
         m_objManipulator.parseImgTagForInlineImages(ref strBody, ref objIds);
-        Assert.True(strBody.IndexOf("src= \"cid:first@id\"") < strBody.IndexOf("src= \"cid:second@id\""));
-        Assert.DoesNotContain("png", strBody);
+        Assert.Equal("<p><img src= \"cid:first@id\"><img src= \"cid:second@id\"></p>", strBody);
     }
 
     [Fact]
@@ -59,7 +58,7 @@ public class TextTests
             ObjectRecurrence = new Recurrence { RecurrencePattern = RecurrencePatternType.Weekly, RecurrenceStartDate = dtStart, WeeklyRecurrence = new Weekly { Interval = 1, NoEndDate = true, WeekDays = "1;3" } }
         };
         m_objManipulator.SetRecurrenceString(ref objTask);
-        Assert.Equal("Every incomingorsent; Start: " + dtStart.ToShortDateString() + "; " + strTime, ((TaskItem)objTask).Recurrence);
+        Assert.Equal("Every incoming or sent; Start: " + dtStart.ToShortDateString() + "; " + strTime, ((TaskItem)objTask).Recurrence);
 
         AppointmentItem objMonthly = new AppointmentItem
         {
@@ -74,6 +73,21 @@ public class TextTests
         m_objManipulator.SetRecurrenceString(ref objMonthly);
         Assert.Equal("ext", objDay.RepeatforUnit);
         Assert.Equal("The ext incoming of every 2 month(s) effective " + dtStart.ToShortDateString() + "; " + strTime, objMonthly.RecurrenceString);
+
+        objDay.Interval = 1;
+        m_objManipulator.SetRecurrenceString(ref objMonthly);
+        Assert.Equal("The ext incoming of every month from " + dtStart.ToShortDateString() + "; " + strTime, objMonthly.RecurrenceString);
+
+        objDay.NoEndDate = false;
+        objMonthly.RecurrenceObject.RecurrenceEndDate = dtUntil;
+        string strValid = "effective " + dtStart.ToShortDateString() + " valid until " + dtUntil.ToShortDateString() + "; " + strTime;
+        m_objManipulator.SetRecurrenceString(ref objMonthly);
+        Assert.Equal("The ext incoming of every month " + strValid, objMonthly.RecurrenceString);
+
+        objDay.RecSubType = RecSubType.Specific_Date;
+        objDay.DayOfMonth = 15;
+        m_objManipulator.SetRecurrenceString(ref objMonthly);
+        Assert.Equal("Day 15 of every month " + strValid, objMonthly.RecurrenceString);
     }
 
     [Fact]

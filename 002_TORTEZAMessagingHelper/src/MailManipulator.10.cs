@@ -238,10 +238,10 @@ namespace TORTEZA.MessagingHelper
                 if (text.Contains(","))
                 {
                     // Example: "1;3;4" becomes "incoming,sent,internal". Here lastPart is
-                    // ",internal", so the result is "incoming,sentorinternal". Only the last comma
-                    // is replaced, and no spaces are added.
+                    // ",internal", so the result is "incoming,sent or internal". Only the last
+                    // comma is replaced.
                     var lastPart = text.Substring(text.LastIndexOf(','), text.Length - text.LastIndexOf(','));
-                    text = text.Substring(0, text.LastIndexOf(',')) + "or" + lastPart.Replace(",", "");
+                    text = text.Substring(0, text.LastIndexOf(',')) + " or " + lastPart.Replace(",", "");
                 }
 
                 mailTypes = text;

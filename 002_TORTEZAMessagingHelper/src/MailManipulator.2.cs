@@ -197,8 +197,7 @@ namespace TORTEZA.MessagingHelper
         [MethodImplAttribute(MethodImplOptions.NoInlining)]
         private string ConcatWithSeparator(string p_strFirst, string p_strSecond)
         {
-            // Callers pass an empty first value, so the result is "-" followed by the second
-            // value, for example "-3".
+            // The first value is an alias or empty, for example "attachment_-3" or "-3".
             return p_strFirst + "-" + p_strSecond;
         }
 
@@ -486,11 +485,10 @@ namespace TORTEZA.MessagingHelper
                         // m_strGenericID here writes to the mail's own ID object.
                         objAttachment.Attachment_ID.m_objItemID = m_objMail.m_objMailID;
                         objAttachment.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
-                        // The attachment ID is "-" followed by the running list count. Regular
-                        // attachments, related items and attached messages share one numbering
-                        // sequence, so the IDs are "-0", "-1", "-2" and so on across all three
-                        // loops.
-                        objAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(string.Empty, Convert.ToString(objAttachmentsList.Count));
+                        // Each loop writes the ID in the form GetAttachmentUsingChilkat reads, with
+                        // its own index: C_A for regular attachments, C_B for related items and
+                        // no alias for attached messages.
+                        objAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(SysMessagingCommonDefinition.C_A, Convert.ToString(intAttachNo));
                     }
                     catch (Exception)
                     { }
@@ -545,7 +543,7 @@ namespace TORTEZA.MessagingHelper
                         objAttachment.Attachment_ID = new AttachmentID();
                         objAttachment.Attachment_ID.m_objItemID = m_objMail.m_objMailID;
                         objAttachment.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
-                        objAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(string.Empty, Convert.ToString(objAttachmentsList.Count));
+                        objAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(SysMessagingCommonDefinition.C_B, Convert.ToString(intRelatedAttachNo));
                     }
                     catch (Exception)
                     { }
@@ -614,10 +612,9 @@ namespace TORTEZA.MessagingHelper
                         }
 
                         Mail objAttachMessage = null;
-                        // The attachment number is passed as the list count at call time. It is
-                        // also reused for Attachment_ID and AttachmentNo below, so all three
-                        // agree.
-                        if (TryConvertEmail(objTemp, out objAttachMessage, ConcatWithSeparator(string.Empty, Convert.ToString(objAttachmentsList.Count)), strFolderPath, p_strTempPath))
+                        // The attachment number is passed as this loop's index. It is also
+                        // reused for Attachment_ID below, so both agree.
+                        if (TryConvertEmail(objTemp, out objAttachMessage, ConcatWithSeparator(string.Empty, Convert.ToString(intAttachedMessageNo)), strFolderPath, p_strTempPath))
                         {
                             objAttachMessage.Size = objTemp.Size;
                             try
@@ -625,7 +622,7 @@ namespace TORTEZA.MessagingHelper
                                 objAttachMessage.Attachment_ID = new AttachmentID();
                                 objAttachMessage.Attachment_ID.m_objItemID = m_objMail.m_objMailID;
                                 objAttachMessage.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
-                                objAttachMessage.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(string.Empty, Convert.ToString(objAttachmentsList.Count));
+                                objAttachMessage.Attachment_ID.m_strAttachmentID = ConcatWithSeparator(string.Empty, Convert.ToString(intAttachedMessageNo));
                             }
                             catch (Exception)
                             { }

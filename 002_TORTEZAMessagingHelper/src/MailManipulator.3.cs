@@ -368,10 +368,9 @@ namespace TORTEZA.MessagingHelper
                                 l_oAttachment.Attachment_Path = p_strFolderPath;
                             else
                             {
-                                // Composed from the full temp path, and leading backslashes are
-                                // trimmed. When the data was not read, l_sDestinationPath may
-                                // still hold the previous attachment's path or be empty.
-                                l_oAttachment.Attachment_Path = p_strFolderPath + "\\" + l_sDestinationPath;
+                                // Composed from the folder and the attachment's file name, and
+                                // leading backslashes are trimmed.
+                                l_oAttachment.Attachment_Path = p_strFolderPath + "\\" + l_oAttachment.FileName;
                                 l_oAttachment.Attachment_Path = l_oAttachment.Attachment_Path.TrimStart('\\');
                             }
                             l_oAttachmentArr.Add(l_oAttachment);

@@ -27,8 +27,8 @@ namespace TORTEZA.MessagingHelper
                 int imageNumber = 0;
                 string imageSource = string.Empty;
                 // The first pattern matches a whole img tag that has a src attribute after
-                // whitespace. The second captures the src value, so only that attribute text is
-                // replaced, not the whole tag.
+                // whitespace. The second finds the src value inside it, and the whole matched tag
+                // is then replaced by a new one.
                 string pattern = @"<img\b[^<>]*(?:(?<=\s)src=['""]?[^'"" >]*)[^<>]*>";
                 String imgFilter = @"(?<=\s)src=['""]?(?<src>[^'"" >]*)";
                 RegexOptions options = RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.IgnorePatternWhitespace;
@@ -51,11 +51,10 @@ namespace TORTEZA.MessagingHelper
                             // the tag gets "cid:" with an empty id.
                             imageSource = (string)p_contentIDHash[imageNumber];
                             string imgTagNewValue = "<img src= \"cid:" + imageSource + "\">";
-                            // String.Replace swaps every occurrence of this src text in the whole
-                            // body, not just the one in this tag. Two tags with the same src are
-                            // therefore both rewritten on the first match. The later match then
-                            // finds no text to replace.
-                            p_htmlBody = p_htmlBody.Replace(imgSrc.Value, imgTagNewValue);
+                            // String.Replace swaps every occurrence of this tag in the whole body,
+                            // not just this one. Two identical tags are therefore both rewritten
+                            // on the first match. The later match then finds no text to replace.
+                            p_htmlBody = p_htmlBody.Replace(imgTag.Value, imgTagNewValue);
                             // Only the first src match in a tag is rewritten. Any further src-like
                             // text inside the same tag is left alone.
                             break;
@@ -241,7 +240,7 @@ namespace TORTEZA.MessagingHelper
 
         /// <summary>
         /// Deletes every temporary attachment file, ignoring files that cannot be deleted. The list
-        /// is then dropped, so a second call does nothing.
+        /// is then emptied, so a second call does nothing.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void release_attachment_Data()
@@ -261,7 +260,7 @@ namespace TORTEZA.MessagingHelper
                 }
                 // The list is cleared even when some deletions failed, so those files are no
                 // longer tracked.
-                attachmentFiles = null;
+                attachmentFiles = new List<string>();
             }
             catch (Exception)
             {
@@ -421,9 +420,7 @@ namespace TORTEZA.MessagingHelper
                                 {
                                     string weekDay1 = "";
                                     weekDay1 = ResolveMailTypes(objMonthly.Week_Day);
-                                    // Unlike the other branches, no space is inserted between the
-                                    // unit and the weekday in this text.
-                                    recurrenceString = "The " + objMonthly.RepeatforUnit + weekDay1 + " of every month from " + objStartDateTime.ToShortDateString() + "; " + timeString;
+                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay1 + " of every month from " + objStartDateTime.ToShortDateString() + "; " + timeString;
                                 }
                             }
                         }
@@ -436,7 +433,7 @@ namespace TORTEZA.MessagingHelper
                                     recurrenceString = "Day " + objMonthly.DayOfMonth + " of every " + interval1.ToString() + " month(s)" + " effective " + objStartDateTime.ToShortDateString() +
                                         " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 else
-                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every month" + " valid UNTIL " + objStartDateTime.ToShortDateString() +
+                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every month" + " effective " + objStartDateTime.ToShortDateString() +
                                         " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                             }
                             else if (RecSubType == RecSubType.Specific_Day)
@@ -456,7 +453,7 @@ namespace TORTEZA.MessagingHelper
                                 {
                                     string weekDay = "";
                                     weekDay = ResolveMailTypes(objMonthly.Week_Day);
-                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every month " + "valid UNTIL " + objStartDateTime.ToShortDateString() +
+                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every month " + "effective " + objStartDateTime.ToShortDateString() +
                                         " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 }
                             }

@@ -316,20 +316,17 @@ namespace TORTEZA.MessagingHelper
                                             var objEmbeddedEML = new Email();
                                             var mailItem = new Mail();
                                             objEmbeddedEML.LoadEml(objAttachment.Attachment_Path);
-                                            mailItem.m_objMailID = new MailID(
-                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
-                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
-                                                pMail.m_objMailID.m_objFolderID.m_strFolderID,
-                                                Guid.NewGuid().ToString());
-                                            // TryConvertEmail sets mailItem through an out
-                                            // parameter. The value stored in EmbeddedMessage is
-                                            // whatever that call produced.
                                             this.TryConvertEmail(
                                                 objEmbeddedEML,
                                                 out mailItem,
                                                 null,
                                                 p_strFolderPath,
                                                 p_strTempPath);
+                                            mailItem.m_objMailID = new MailID(
+                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strReaderID,
+                                                pMail.m_objMailID.m_objFolderID.m_objMailboxId.m_strMailboxID,
+                                                pMail.m_objMailID.m_objFolderID.m_strFolderID,
+                                                Guid.NewGuid().ToString());
                                             objAttachment.EmbeddedMessage = mailItem;
                                             // The Chilkat Email object is disposed as soon as its
                                             // content has been converted.

@@ -197,13 +197,15 @@ namespace TORTEZA.MessagingHelper
 
                 // TryGetValue leaves the out target null when the Info dictionary has no such key.
                 reader.Info.TryGetValue("Author", out metaInfo.author);
-                reader.Info.TryGetValue("Creator", out strModifiedDate);
+                reader.Info.TryGetValue("ModDate", out strModifiedDate);
                 reader.Info.TryGetValue("Producer", out metaInfo.application);
                 reader.Info.TryGetValue("Keywords", out metaInfo.keywords);
                 reader.Info.TryGetValue("CreationDate", out strCreationDate);
-                reader.Info.TryGetValue("Title", out metaInfo.pdfProducer);
+                reader.Info.TryGetValue("Producer", out metaInfo.pdfProducer);
                 reader.Info.TryGetValue("Subject", out metaInfo.subject);
                 reader.Info.TryGetValue("Title", out metaInfo.title);
+                metaInfo.CreationDate = HandleDateTime(strCreationDate);
+                metaInfo.LastModifiedDate = HandleDateTime(strModifiedDate);
                 // Set after the Info lookups; a failure here keeps any fields already filled.
                 metaInfo.PDFPages = reader.NumberOfPages;
                 metaInfo.PdfVersion = reader.PdfVersion.ToString();
@@ -289,6 +291,7 @@ namespace TORTEZA.MessagingHelper
             {
                 PP_MetaData = new JpegImageProperties();
                 this.ReadGeneralAttachmentMetaInformation(FpPath, ref PP_MetaData);
+                PP_MetaData.AttchmentType = FileType.JpegImage;
 
                 ExifTagCollection exifTagCollection = new ExifTagCollection(FpPath);
 
