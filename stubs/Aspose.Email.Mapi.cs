@@ -11,20 +11,20 @@ using MsgKit;
 using MsgKit.Enums;
 using MsgReader.Outlook;
 using AddressType = MsgKit.Enums.AddressType;
+using MessageImportance = MsgKit.Enums.MessageImportance;
 using RecipientType = MsgReader.Outlook.RecipientType;
 
 namespace Aspose.Email.Mapi
 {
     public enum BodyContentType
     {
-        PlainText = 1,
-        Html = 2,
-        Rtf = 3
+        PlainText,
+        Html,
+        Rtf
     }
 
     public enum OutlookMessageFormat
     {
-        Ascii,
         Unicode
     }
 
@@ -38,11 +38,7 @@ namespace Aspose.Email.Mapi
     [Flags]
     public enum MapiMessageFlags
     {
-        MSGFLAG_READ = 0x1,
-        MSGFLAG_UNMODIFIED = 0x2,
-        MSGFLAG_SUBMIT = 0x4,
-        MSGFLAG_UNSENT = 0x8,
-        MSGFLAG_HASATTACH = 0x10
+        MSGFLAG_UNSENT = 1
     }
 
     /// <summary>MAPI property tags: the id in the high word, the type in the low word.</summary>
@@ -72,8 +68,8 @@ namespace Aspose.Email.Mapi
             Value = p_objValue;
         }
 
-        public long Tag { get; private set; }
-        public byte[] Data { get; private set; }
+        internal long Tag { get; private set; }
+        internal byte[] Data { get; private set; }
         internal object Value { get; private set; }
 
         internal string AsString()
@@ -169,6 +165,7 @@ namespace Aspose.Email.Mapi
     public class MapiMessage : IDisposable
     {
         private string m_strHtml;
+        private MailPriority m_ePriority = MailPriority.Normal;
         private readonly List<MapiRecipient> m_lstTo = new List<MapiRecipient>();
         private readonly List<MapiRecipient> m_lstCc = new List<MapiRecipient>();
         private readonly List<MapiRecipient> m_lstBcc = new List<MapiRecipient>();
@@ -193,9 +190,9 @@ namespace Aspose.Email.Mapi
         public string Body { get; private set; }
         public string BodyRtf { get; private set; }
 
-        public string DisplayTo => string.Join("; ", m_lstTo.Select(r => r.Shown));
-        public string DisplayCc => string.Join("; ", m_lstCc.Select(r => r.Shown));
-        public string DisplayBcc => string.Join("; ", m_lstBcc.Select(r => r.Shown));
+        public string DisplayTo => string.Join("; ", m_lstTo.Select(objRecipient => objRecipient.Shown));
+        public string DisplayCc => string.Join("; ", m_lstCc.Select(objRecipient => objRecipient.Shown));
+        public string DisplayBcc => string.Join("; ", m_lstBcc.Select(objRecipient => objRecipient.Shown));
 
         /// <summary>The HTML body; an RTF body is converted to HTML when first asked for.</summary>
         public string BodyHtml
@@ -287,12 +284,13 @@ namespace Aspose.Email.Mapi
                 SenderName = p_objMessage.From?.DisplayName,
                 InternetMessageId = p_objMessage.MessageId,
                 ClientSubmitTime = p_objMessage.Date,
+                m_ePriority = p_objMessage.Priority,
                 TransportMessageHeaders = p_objMessage.Headers.ToString()
             };
             objMessage.Headers.Add(p_objMessage.Headers);
-            objMessage.m_lstTo.AddRange(p_objMessage.To.Select(a => new MapiRecipient { Address = a.Address, DisplayName = a.DisplayName }));
-            objMessage.m_lstCc.AddRange(p_objMessage.CC.Select(a => new MapiRecipient { Address = a.Address, DisplayName = a.DisplayName }));
-            objMessage.m_lstBcc.AddRange(p_objMessage.Bcc.Select(a => new MapiRecipient { Address = a.Address, DisplayName = a.DisplayName }));
+            objMessage.m_lstTo.AddRange(p_objMessage.To.Select(objAddress => new MapiRecipient { Address = objAddress.Address, DisplayName = objAddress.DisplayName }));
+            objMessage.m_lstCc.AddRange(p_objMessage.CC.Select(objAddress => new MapiRecipient { Address = objAddress.Address, DisplayName = objAddress.DisplayName }));
+            objMessage.m_lstBcc.AddRange(p_objMessage.Bcc.Select(objAddress => new MapiRecipient { Address = objAddress.Address, DisplayName = objAddress.DisplayName }));
             foreach (Attachment objSource in p_objMessage.Attachments)
             {
                 MapiAttachment objAttachment = new MapiAttachment
@@ -336,6 +334,8 @@ namespace Aspose.Email.Mapi
                 if (DeliveryTime != DateTime.MinValue)
                     objEmail.ReceivedOn = DeliveryTime;
                 objEmail.InternetMessageId = InternetMessageId;
+                objEmail.Importance = m_ePriority == MailPriority.High ? MessageImportance.IMPORTANCE_HIGH
+                    : m_ePriority == MailPriority.Low ? MessageImportance.IMPORTANCE_LOW : MessageImportance.IMPORTANCE_NORMAL;
                 MapiProperty objProperty;
                 objEmail.TransportMessageHeadersText = Properties.TryGetValue(MapiPropertyTag.PR_TRANSPORT_MESSAGE_HEADERS, out objProperty) ? objProperty.AsString() : TransportMessageHeaders;
                 if (Properties.TryGetValue(MapiPropertyTag.PR_SENSITIVITY, out objProperty))

@@ -69,8 +69,8 @@ namespace Aspose.Email
                 throw new FormatException("Not a mail address: " + p_strAddress);
         }
 
-        public string Address { get; private set; }
-        public string DisplayName { get; private set; }
+        internal string Address { get; private set; }
+        internal string DisplayName { get; private set; }
     }
 
     public class MailAddressCollection : List<MailAddress>
@@ -139,8 +139,8 @@ namespace Aspose.Email
         public MailAddressCollection CC { get; } = new MailAddressCollection();
         public MailAddressCollection Bcc { get; } = new MailAddressCollection();
         public string Subject { get; set; }
-        public string Body { get; set; }
-        public string HtmlBody { get; set; }
+        internal string Body { get; set; }
+        internal string HtmlBody { get; set; }
         public MailPriority Priority { get; set; }
         public AttachmentCollection Attachments { get; } = new AttachmentCollection();
 
@@ -159,9 +159,9 @@ namespace Aspose.Email
             MailboxAddress objFrom = objMime.From.Mailboxes.FirstOrDefault();
             if (objFrom != null)
                 objMessage.From = new MailAddress(objFrom.Address, objFrom.Name ?? string.Empty, true);
-            objMessage.To.AddRange(objMime.To.Mailboxes.Select(m => new MailAddress(m.Address, m.Name ?? string.Empty, true)));
-            objMessage.CC.AddRange(objMime.Cc.Mailboxes.Select(m => new MailAddress(m.Address, m.Name ?? string.Empty, true)));
-            objMessage.Bcc.AddRange(objMime.Bcc.Mailboxes.Select(m => new MailAddress(m.Address, m.Name ?? string.Empty, true)));
+            objMessage.To.AddRange(objMime.To.Mailboxes.Select(objMailbox => new MailAddress(objMailbox.Address, objMailbox.Name ?? string.Empty, true)));
+            objMessage.CC.AddRange(objMime.Cc.Mailboxes.Select(objMailbox => new MailAddress(objMailbox.Address, objMailbox.Name ?? string.Empty, true)));
+            objMessage.Bcc.AddRange(objMime.Bcc.Mailboxes.Select(objMailbox => new MailAddress(objMailbox.Address, objMailbox.Name ?? string.Empty, true)));
             foreach (MimeEntity objPart in objMime.Attachments)
                 objMessage.Attachments.Add(new Attachment(StubSupport.MimeParts.FileName(objPart) ?? "attachment", StubSupport.MimeParts.Data(objPart)) { ContentId = objPart.ContentId });
             return objMessage;

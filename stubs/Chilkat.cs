@@ -22,6 +22,8 @@ namespace Chilkat
         private bool m_bComposed;
         private readonly List<MimeEntity> m_lstAttachments = new List<MimeEntity>();
         private readonly List<MimeEntity> m_lstRelated = new List<MimeEntity>();
+        /// <summary>Bcc recipients added here: kept out of the headers that SaveEml writes.</summary>
+        private readonly InternetAddressList m_objBcc = new InternetAddressList();
 
         /// <summary>A new message carries no Message-ID until one is added.</summary>
         public Email()
@@ -98,10 +100,11 @@ namespace Chilkat
 
         public int NumTo => m_objMessage.To.Mailboxes.Count();
         public int NumCC => m_objMessage.Cc.Mailboxes.Count();
-        public int NumBcc => m_objMessage.Bcc.Mailboxes.Count();
+        public int NumBcc => Bcc.Count();
         public string GetTo(int p_iIndex) => m_objMessage.To.Mailboxes.ElementAt(p_iIndex).ToString();
         public string GetCC(int p_iIndex) => m_objMessage.Cc.Mailboxes.ElementAt(p_iIndex).ToString();
-        public string GetBcc(int p_iIndex) => m_objMessage.Bcc.Mailboxes.ElementAt(p_iIndex).ToString();
+        public string GetBcc(int p_iIndex) => Bcc.ElementAt(p_iIndex).ToString();
+        private IEnumerable<MailboxAddress> Bcc => m_objMessage.Bcc.Mailboxes.Concat(m_objBcc.Mailboxes);
 
         /// <summary>The plain text body, or the HTML body when there is no plain one.</summary>
         public string Body
@@ -123,20 +126,23 @@ namespace Chilkat
         public byte[] GetMbHtmlBody(string p_strCharset) => Encoding.GetEncoding(p_strCharset).GetBytes(m_objMessage.HtmlBody ?? string.Empty);
         public byte[] GetMbPlainTextBody(string p_strCharset) => Encoding.GetEncoding(p_strCharset).GetBytes(m_objMessage.TextBody ?? string.Empty);
 
+        // Past the end of a list the getters give null, and sizes 0.
         public int NumAttachments => m_objParts.Attachments.Count;
-        public string GetAttachmentFilename(int p_iIndex) => MimeParts.FileName(m_objParts.Attachments[p_iIndex]);
-        public string GetAttachmentContentID(int p_iIndex) => m_objParts.Attachments[p_iIndex].ContentId;
-        public byte[] GetAttachmentData(int p_iIndex) => MimeParts.Data(m_objParts.Attachments[p_iIndex]);
-        public int GetAttachmentSize(int p_iIndex) => GetAttachmentData(p_iIndex).Length;
+        public string GetAttachmentFilename(int p_iIndex) => MimeParts.FileName(At(m_objParts.Attachments, p_iIndex));
+        public string GetAttachmentContentID(int p_iIndex) => At(m_objParts.Attachments, p_iIndex)?.ContentId;
+        public byte[] GetAttachmentData(int p_iIndex) => MimeParts.Data(At(m_objParts.Attachments, p_iIndex));
+        public int GetAttachmentSize(int p_iIndex) => GetAttachmentData(p_iIndex)?.Length ?? 0;
 
         public int NumRelatedItems => m_objParts.Related.Count;
-        public string GetRelatedFilename(int p_iIndex) => MimeParts.FileName(m_objParts.Related[p_iIndex]);
-        public string GetRelatedContentID(int p_iIndex) => m_objParts.Related[p_iIndex].ContentId;
-        public byte[] GetRelatedData(int p_iIndex) => MimeParts.Data(m_objParts.Related[p_iIndex]);
+        public string GetRelatedFilename(int p_iIndex) => MimeParts.FileName(At(m_objParts.Related, p_iIndex));
+        public string GetRelatedContentID(int p_iIndex) => At(m_objParts.Related, p_iIndex)?.ContentId;
+        public byte[] GetRelatedData(int p_iIndex) => MimeParts.Data(At(m_objParts.Related, p_iIndex));
 
         public int NumAttachedMessages => m_objParts.Messages.Count;
-        public string GetAttachedMessageFilename(int p_iIndex) => MimeParts.FileName(m_objParts.Messages[p_iIndex]);
-        public Email GetAttachedMessage(int p_iIndex) => new Email(m_objParts.Messages[p_iIndex].Message);
+        public string GetAttachedMessageFilename(int p_iIndex) => MimeParts.FileName(At(m_objParts.Messages, p_iIndex));
+        public Email GetAttachedMessage(int p_iIndex) => At(m_objParts.Messages, p_iIndex) is MessagePart objPart ? new Email(objPart.Message) : null;
+
+        private static T At<T>(List<T> p_lstParts, int p_iIndex) where T : MimeEntity => p_iIndex >= 0 && p_iIndex < p_lstParts.Count ? p_lstParts[p_iIndex] : null;
         #endregion
 
         #region Composing
@@ -162,10 +168,10 @@ namespace Chilkat
 
         public bool AddTo(string p_strName, string p_strAddress) => AddAddress(m_objMessage.To, p_strName, p_strAddress);
         public bool AddCC(string p_strName, string p_strAddress) => AddAddress(m_objMessage.Cc, p_strName, p_strAddress);
-        public bool AddBcc(string p_strName, string p_strAddress) => AddAddress(m_objMessage.Bcc, p_strName, p_strAddress);
+        public bool AddBcc(string p_strName, string p_strAddress) => AddAddress(m_objBcc, p_strName, p_strAddress);
         public bool AddMultipleTo(string p_strList) => AddList(m_objMessage.To, p_strList);
         public bool AddMultipleCC(string p_strList) => AddList(m_objMessage.Cc, p_strList);
-        public bool AddMultipleBcc(string p_strList) => AddList(m_objMessage.Bcc, p_strList);
+        public bool AddMultipleBcc(string p_strList) => AddList(m_objBcc, p_strList);
 
         private bool AddAddress(InternetAddressList p_objList, string p_strName, string p_strAddress)
         {
@@ -238,7 +244,7 @@ namespace Chilkat
             {
                 if (m_bComposed)
                     BuildBody();
-                m_objMessage.WriteTo(p_strPath);
+                m_objMessage.WriteTo(MimeParts.Crlf, p_strPath);
                 return true;
             }
             catch (Exception ex)
@@ -258,9 +264,20 @@ namespace Chilkat
             m_objMessage.Body = objBuilder.ToMessageBody();
             if (!string.IsNullOrEmpty(m_strCharset))
             {
-                Encoding objEncoding = Encoding.GetEncoding(m_strCharset);
-                foreach (TextPart objText in m_objMessage.BodyParts.OfType<TextPart>().Where(t => !t.IsAttachment))
-                    objText.SetText(objEncoding, objText.Text);
+                // A body the set charset cannot hold is written in utf-8 instead.
+                Encoding objEncoding = Encoding.GetEncoding(m_strCharset, EncoderFallback.ExceptionFallback, DecoderFallback.ReplacementFallback);
+                foreach (TextPart objText in m_objMessage.BodyParts.OfType<TextPart>().Where(objPart => !objPart.IsAttachment))
+                {
+                    try
+                    {
+                        objEncoding.GetBytes(objText.Text);
+                        objText.SetText(objEncoding, objText.Text);
+                    }
+                    catch (EncoderFallbackException)
+                    {
+                        objText.SetText(Encoding.UTF8, objText.Text);
+                    }
+                }
             }
         }
         #endregion

@@ -12,20 +12,18 @@ namespace DSOFile
 {
     public enum dsoFileOpenOptions
     {
-        dsoOptionDefault = 0,
-        dsoOptionDontAutoCreate = 1,
-        dsoOptionUseMBCStringsForNewSets = 2,
-        dsoOptionOpenReadOnlyIfNoWriteAccess = 4
+        dsoOptionUseMBCStringsForNewSets
     }
 
+    /// <summary>Unknown marks a property whose value could not be read; the others name its kind.</summary>
     public enum dsoFilePropertyType
     {
-        dsoPropertyTypeUnknown = 0,
-        dsoPropertyTypeString = 1,
-        dsoPropertyTypeLong = 2,
-        dsoPropertyTypeDouble = 3,
-        dsoPropertyTypeBool = 4,
-        dsoPropertyTypeDate = 5
+        dsoPropertyTypeUnknown,
+        dsoPropertyTypeString,
+        dsoPropertyTypeLong,
+        dsoPropertyTypeDouble,
+        dsoPropertyTypeBool,
+        dsoPropertyTypeDate
     }
 
     public class CustomProperty
@@ -47,19 +45,18 @@ namespace DSOFile
             m_dictDocument = p_dictDocument;
         }
 
-        private static string Text(Dictionary<int, object> p_dict, int p_iId) => p_dict.TryGetValue(p_iId, out object v) ? Convert.ToString(v) : null;
-        private static int Number(Dictionary<int, object> p_dict, int p_iId) => p_dict.TryGetValue(p_iId, out object v) && !(v is string) && !(v is DateTime) ? Convert.ToInt32(v) : 0;
+        private static string Text(Dictionary<int, object> p_dict, int p_iId) => p_dict.TryGetValue(p_iId, out object objValue) ? Convert.ToString(objValue) : null;
+        private static int Number(Dictionary<int, object> p_dict, int p_iId) => p_dict.TryGetValue(p_iId, out object objValue) && !(objValue is string) && !(objValue is DateTime) ? Convert.ToInt32(objValue) : 0;
 
         public string Title => Text(m_dictSummary, 2);
         public string Subject => Text(m_dictSummary, 3);
         public string Author => Text(m_dictSummary, 4);
         public string Keywords => Text(m_dictSummary, 5);
         public string Comments => Text(m_dictSummary, 6);
-        public string Template => Text(m_dictSummary, 7);
         public string LastSavedBy => Text(m_dictSummary, 8);
         public string RevisionNumber => Text(m_dictSummary, 9);
         /// <summary>Total editing time in minutes.</summary>
-        public int TotalEditTime => m_dictSummary.TryGetValue(10, out object v) && v is long lTicks ? (int)(lTicks / TimeSpan.TicksPerMinute) : 0;
+        public int TotalEditTime => m_dictSummary.TryGetValue(10, out object objValue) && objValue is long lTicks ? (int)(lTicks / TimeSpan.TicksPerMinute) : 0;
         public int PageCount => Number(m_dictSummary, 14);
         public int WordCount => Number(m_dictSummary, 15);
         public int CharacterCount => Number(m_dictSummary, 16);
@@ -77,9 +74,9 @@ namespace DSOFile
         public string Manager => Text(m_dictDocument, 14);
         public string Company => Text(m_dictDocument, 15);
         public int CharacterCountWithSpaces => Number(m_dictDocument, 17);
-        public bool SharedDocument => m_dictDocument.TryGetValue(19, out object v) && v is bool b && b;
+        public bool SharedDocument => m_dictDocument.TryGetValue(19, out object objValue) && objValue is bool bShared && bShared;
         /// <summary>The version of the application that wrote the file, as "major.minor".</summary>
-        public string Version => m_dictDocument.TryGetValue(23, out object v) && v is int i ? (i >> 16) + "." + (i & 0xFFFF).ToString("0000") : null;
+        public string Version => m_dictDocument.TryGetValue(23, out object objValue) && objValue is int iVersion ? (iVersion >> 16) + "." + (iVersion & 0xFFFF).ToString("0000") : null;
     }
 
     public class OleDocumentPropertiesClass
@@ -110,7 +107,7 @@ namespace DSOFile
                 // Not a compound file: it carries no property sets.
             }
             SummaryProperties = new SummaryProperties(lstSummary.FirstOrDefault() ?? new Dictionary<int, object>(), lstDocument.FirstOrDefault() ?? new Dictionary<int, object>());
-            CustomProperties = dictUser.Where(p => dictNames.ContainsKey(p.Key)).Select(p => new CustomProperty { Name = dictNames[p.Key], Value = p.Value, Type = TypeOf(p.Value) }).ToList();
+            CustomProperties = dictUser.Where(objPair => dictNames.ContainsKey(objPair.Key)).Select(objPair => new CustomProperty { Name = dictNames[objPair.Key], Value = objPair.Value, Type = TypeOf(objPair.Value) }).ToList();
         }
 
         public void Close(bool p_bSaveBeforeClose)

@@ -40,13 +40,6 @@ namespace Itenso.Rtf
         void DocumentBuilt(IRtfDocument p_objDocument);
     }
 
-    public class RtfParseException : Exception
-    {
-        public RtfParseException(string p_strMessage) : base(p_strMessage)
-        {
-        }
-    }
-
     internal class RtfGroup : IRtfGroup
     {
         public IList<object> Contents { get; } = new List<object>();
@@ -126,8 +119,8 @@ namespace Itenso.Rtf.Parser
             while (iPos < strRtf.Length && char.IsWhiteSpace(strRtf[iPos]))
                 iPos++;
             if (iPos >= strRtf.Length || strRtf[iPos] != '{')
-                throw new RtfParseException("RTF must begin with its root group");
-            m_lstListeners.ForEach(l => l.ParseBegin());
+                throw new FormatException("RTF must begin with its root group");
+            m_lstListeners.ForEach(objListener => objListener.ParseBegin());
             StringBuilder objText = new StringBuilder();
             int iDepth = 0;
             for (; iPos < strRtf.Length; iPos++)
@@ -146,27 +139,27 @@ namespace Itenso.Rtf.Parser
                 if (objText.Length > 0)
                 {
                     string strText = objText.ToString();
-                    m_lstListeners.ForEach(l => l.TextFound(strText));
+                    m_lstListeners.ForEach(objListener => objListener.TextFound(strText));
                     objText.Clear();
                 }
                 if (chCurrent == '{')
                 {
                     iDepth++;
-                    m_lstListeners.ForEach(l => l.GroupBegin());
+                    m_lstListeners.ForEach(objListener => objListener.GroupBegin());
                     continue;
                 }
                 iDepth--;
-                m_lstListeners.ForEach(l => l.GroupEnd());
+                m_lstListeners.ForEach(objListener => objListener.GroupEnd());
                 if (iDepth == 0)
                 {
                     if (!IgnoreContentAfterRootGroup && strRtf.Substring(iPos + 1).Trim('\0', ' ', '\r', '\n', '\t').Length > 0)
-                        throw new RtfParseException("Content after the root group");
+                        throw new FormatException("Content after the root group");
                     break;
                 }
             }
             if (iDepth != 0)
-                throw new RtfParseException("Unclosed group at the end of the RTF");
-            m_lstListeners.ForEach(l => l.ParseEnd());
+                throw new FormatException("Unclosed group at the end of the RTF");
+            m_lstListeners.ForEach(objListener => objListener.ParseEnd());
         }
     }
 
@@ -239,20 +232,10 @@ namespace Itenso.Rtf.Parser
 
 namespace Itenso.Rtf.Interpreter
 {
-    /// <summary>Writes the group tree of each built document to a log file.</summary>
-    public class RtfInterpreterListenerFileLogger : IRtfInterpreterListener
+    /// <summary>The interpreter's log listener: the library only declares one and never makes it.</summary>
+    public abstract class RtfInterpreterListenerFileLogger : IRtfInterpreterListener
     {
-        private readonly string m_strFileName;
-
-        public RtfInterpreterListenerFileLogger(string p_strFileName)
-        {
-            m_strFileName = p_strFileName;
-        }
-
-        public void DocumentBuilt(IRtfDocument p_objDocument)
-        {
-            File.WriteAllText(m_strFileName, p_objDocument.RootGroup.RtfText);
-        }
+        public abstract void DocumentBuilt(IRtfDocument p_objDocument);
     }
 }
 
@@ -271,10 +254,7 @@ namespace Itenso.Rtf.Converter.Image
         public RtfVisualImageAdapter(string p_strFileNamePattern, ImageFormat p_objFormat)
         {
             m_strPattern = p_strFileNamePattern;
-            Format = p_objFormat;
         }
-
-        public ImageFormat Format { get; private set; }
 
         public string ResolveFileName(int p_iIndex, string p_strExtension) => string.Format(m_strPattern, p_iIndex, p_strExtension);
     }
@@ -296,7 +276,7 @@ namespace Itenso.Rtf.Converter.Image
             ImageAdapter = p_objAdapter;
         }
 
-        public IRtfVisualImageAdapter ImageAdapter { get; private set; }
+        internal IRtfVisualImageAdapter ImageAdapter { get; private set; }
         public string ImagesPath { get; set; }
         public Color? BackgroundColor { get; set; }
         public float ScaleExtension { get; set; }
@@ -326,7 +306,7 @@ namespace Itenso.Rtf.Converter.Image
             if (strText.TrimStart().StartsWith("\\pict", StringComparison.Ordinal) && strExtension != null)
             {
                 string strHex = Regex.Replace(Regex.Replace(strText, @"\\[a-z]+-?\d*\s?", string.Empty), "[^0-9A-Fa-f]", string.Empty);
-                byte[] arImage = Enumerable.Range(0, strHex.Length / 2).Select(i => System.Convert.ToByte(strHex.Substring(i * 2, 2), 16)).ToArray();
+                byte[] arImage = Enumerable.Range(0, strHex.Length / 2).Select(iByte => System.Convert.ToByte(strHex.Substring(iByte * 2, 2), 16)).ToArray();
                 string strFileName = Path.Combine(m_objSettings.ImagesPath ?? string.Empty, m_objSettings.ImageAdapter.ResolveFileName(ConvertedImages.Count, strExtension));
                 File.WriteAllBytes(strFileName, arImage);
                 ConvertedImages.Add(new RtfConvertedImageInfo { FileName = strFileName });
@@ -339,32 +319,25 @@ namespace Itenso.Rtf.Converter.Image
 
 namespace Itenso.Rtf.Converter.Html
 {
-    [Flags]
+    /// <summary>None gives the converted content alone; Body wraps it in a page.</summary>
     public enum RtfHtmlConvertScope
     {
-        None = 0,
-        Document = 1,
-        Html = 2,
-        Head = 4,
-        Body = 8,
-        Content = 16,
-        All = Document | Html | Head | Body | Content
+        None,
+        Body
     }
 
     public class RtfHtmlConvertSettings
     {
         public RtfHtmlConvertSettings(IRtfVisualImageAdapter p_objAdapter)
         {
-            ImageAdapter = p_objAdapter;
         }
 
-        public IRtfVisualImageAdapter ImageAdapter { get; private set; }
         public string CharacterSet { get; set; } = "UTF-8";
         public string Title { get; set; }
         public string ImagesPath { get; set; }
         public bool IsShowHiddenText { get; set; }
         public bool UseNonBreakingSpaces { get; set; }
-        public RtfHtmlConvertScope ConvertScope { get; set; } = RtfHtmlConvertScope.All;
+        public RtfHtmlConvertScope ConvertScope { get; set; } = RtfHtmlConvertScope.Body;
         public List<string> StyleSheetLinks { get; } = new List<string>();
         public bool ConvertVisualHyperlinks { get; set; }
         public string VisualHyperlinkPattern { get; set; }
@@ -389,7 +362,7 @@ namespace Itenso.Rtf.Converter.Html
         public string Convert()
         {
             string strContent = RtfPipe.Rtf.ToHtml(m_objDocument.RootGroup.RtfText, new RtfPipe.RtfHtmlSettings());
-            if ((m_objSettings.ConvertScope & RtfHtmlConvertScope.Body) == 0)
+            if (m_objSettings.ConvertScope == RtfHtmlConvertScope.None)
                 return strContent;
             StringBuilder objHtml = new StringBuilder("<html><head>");
             if (!string.IsNullOrEmpty(m_objSettings.CharacterSet))

@@ -1,6 +1,5 @@
-// Stand-in for the LevDan.Exif reader (not to be had here): reads the EXIF tags of a JPEG or TIFF
-// by handing on to MetadataExtractor.
-using System.Collections;
+// Stand-in for the LevDan.Exif reader (not to be had here): reads the EXIF tags of a JPEG by
+// handing on to MetadataExtractor.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -24,19 +23,18 @@ namespace LevDan.Exif
         public override string ToString() => FieldName + ": " + Value;
     }
 
-    public class ExifTagCollection : IEnumerable<ExifTag>
+    public class ExifTagCollection
     {
         private readonly List<ExifTag> m_lstTags;
 
         public ExifTagCollection(string p_strPath)
         {
             m_lstTags = ImageMetadataReader.ReadMetadata(p_strPath).OfType<ExifDirectoryBase>()
-                .SelectMany(d => d.Tags)
-                .Select(t => new ExifTag(Regex.Replace(t.Name, "[^A-Za-z0-9]", string.Empty), t.Description))
+                .SelectMany(objDirectory => objDirectory.Tags)
+                .Select(objTag => new ExifTag(Regex.Replace(objTag.Name, "[^A-Za-z0-9]", string.Empty), objTag.Description))
                 .ToList();
         }
 
-        public IEnumerator<ExifTag> GetEnumerator() => m_lstTags.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+        public List<ExifTag>.Enumerator GetEnumerator() => m_lstTags.GetEnumerator();
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the MailBee.Mime parser (not to be had here): the members the library calls,
 // reading real messages by handing on to MimeKit.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -16,6 +15,7 @@ namespace MailBee.Mime
         private MimeMessage m_objMessage;
         private int m_iSize;
         private MimeParts m_objParts = new MimeParts(null);
+        private EmailAddress m_objFrom;
 
         /// <summary>Reads the message file; false when it cannot be read or parsed.</summary>
         public bool LoadMessage(string p_strPath)
@@ -37,11 +37,13 @@ namespace MailBee.Mime
                 m_objMessage = MimeMessage.Load(new MemoryStream(p_arData));
                 m_iSize = p_arData.Length;
                 m_objParts = new MimeParts(m_objMessage);
+                m_objFrom = null;
                 return true;
             }
             catch (Exception)
             {
                 m_objMessage = null;
+                m_objFrom = null;
                 return false;
             }
         }
@@ -59,12 +61,17 @@ namespace MailBee.Mime
         public EmailAddressCollection Bcc => new EmailAddressCollection(m_objMessage?.Bcc);
         public EmailAddressCollection ReplyTo => new EmailAddressCollection(m_objMessage?.ReplyTo);
 
+        /// <summary>The sender: one object per loaded message, so a change made to it stays.</summary>
         public EmailAddress From
         {
             get
             {
-                MailboxAddress objFrom = m_objMessage?.From.Mailboxes.FirstOrDefault();
-                return objFrom == null ? new EmailAddress() : new EmailAddress(objFrom);
+                if (m_objFrom == null)
+                {
+                    MailboxAddress objFrom = m_objMessage?.From.Mailboxes.FirstOrDefault();
+                    m_objFrom = objFrom == null ? new EmailAddress() : new EmailAddress(objFrom);
+                }
+                return m_objFrom;
             }
         }
 
@@ -95,7 +102,7 @@ namespace MailBee.Mime
             {
                 if (m_objMessage == null)
                     return Enumerable.Empty<TextBodyPart>();
-                return m_objMessage.BodyParts.OfType<TextPart>().Where(t => !t.IsAttachment).Select(t => new TextBodyPart(t.Text)).ToList();
+                return m_objMessage.BodyParts.OfType<TextPart>().Where(objPart => !objPart.IsAttachment).Select(objPart => new TextBodyPart(objPart.Text)).ToList();
             }
         }
 
@@ -109,7 +116,7 @@ namespace MailBee.Mime
 
     public class EmailAddress
     {
-        public EmailAddress()
+        internal EmailAddress()
         {
             Email = string.Empty;
             DisplayName = string.Empty;
@@ -123,25 +130,24 @@ namespace MailBee.Mime
         }
 
         public string Email { get; set; }
-        public string DisplayName { get; set; }
+        public string DisplayName { get; private set; }
         public string AsString { get; private set; } = string.Empty;
     }
 
-    public class EmailAddressCollection : IEnumerable
+    public class EmailAddressCollection
     {
         private readonly List<EmailAddress> m_lstAddresses;
 
         internal EmailAddressCollection(InternetAddressList p_objList)
         {
-            m_lstAddresses = p_objList == null ? new List<EmailAddress>() : p_objList.Mailboxes.Select(m => new EmailAddress(m)).ToList();
+            m_lstAddresses = p_objList == null ? new List<EmailAddress>() : p_objList.Mailboxes.Select(objMailbox => new EmailAddress(objMailbox)).ToList();
         }
 
         public int Count => m_lstAddresses.Count;
         public EmailAddress this[int p_iIndex] => m_lstAddresses[p_iIndex];
-        public IEnumerator GetEnumerator() => m_lstAddresses.GetEnumerator();
 
         /// <summary>The addresses as "Name &lt;address&gt;", joined with ", ".</summary>
-        public override string ToString() => string.Join(", ", m_lstAddresses.Select(a => a.AsString));
+        public override string ToString() => string.Join(", ", m_lstAddresses.Select(objAddress => objAddress.AsString));
     }
 
     public class HeaderCollection

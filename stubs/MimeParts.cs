@@ -1,5 +1,6 @@
-// Shared by the MailBee and Chilkat stand-ins: sorts the parts of a MimeKit message the way both
-// libraries present them (attachments, related parts of multipart/related, attached messages).
+// Shared by the MailBee, Chilkat and Aspose stand-ins: sorts the parts of a MimeKit message the way
+// MailBee and Chilkat present them (attachments, related parts of multipart/related, attached
+// messages), and reads names, bytes and dates of parts and messages.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -9,6 +10,9 @@ namespace StubSupport
 {
     internal class MimeParts
     {
+        /// <summary>Writes messages with CRLF line ends, as they stand in a mail.</summary>
+        internal static readonly FormatOptions Crlf = new FormatOptions { NewLineFormat = NewLineFormat.Dos };
+
         /// <summary>Regular attachments: leaf parts that are not the message's own text body.</summary>
         internal readonly List<MimePart> Attachments = new List<MimePart>();
         /// <summary>Parts of a multipart/related other than its root (inline images and the like).</summary>
@@ -52,19 +56,23 @@ namespace StubSupport
             All.Add(objPart);
         }
 
+        /// <summary>The part's file name; null for no part.</summary>
         internal static string FileName(MimeEntity p_objEntity)
         {
             if (p_objEntity is MimePart objPart && objPart.FileName != null)
                 return objPart.FileName;
-            return p_objEntity.ContentDisposition?.FileName ?? p_objEntity.ContentType.Name;
+            return p_objEntity?.ContentDisposition?.FileName ?? p_objEntity?.ContentType.Name;
         }
 
+        /// <summary>The part's decoded bytes; null for no part.</summary>
         internal static byte[] Data(MimeEntity p_objEntity)
         {
+            if (p_objEntity == null)
+                return null;
             using (MemoryStream objStream = new MemoryStream())
             {
                 if (p_objEntity is MessagePart objMessagePart)
-                    objMessagePart.Message.WriteTo(objStream);
+                    objMessagePart.Message.WriteTo(Crlf, objStream);
                 else
                     ((MimePart)p_objEntity).Content?.DecodeTo(objStream);
                 return objStream.ToArray();
@@ -75,7 +83,7 @@ namespace StubSupport
         {
             using (MemoryStream objStream = new MemoryStream())
             {
-                p_objMessage.WriteTo(objStream);
+                p_objMessage.WriteTo(Crlf, objStream);
                 return objStream.ToArray();
             }
         }

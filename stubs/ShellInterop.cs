@@ -11,11 +11,6 @@ namespace ShellInterop
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct ShellFileInfo
         {
-            public IntPtr hIcon;
-            public int iIcon;
-            public uint dwAttributes;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
-            public string szDisplayName;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
             public string TypeName;
         }
@@ -23,7 +18,6 @@ namespace ShellInterop
         public static IntPtr SHGetFileInfo(string p_strPath, uint p_uAttributes, ref ShellFileInfo p_objInfo, uint p_uSize, uint p_uFlags)
         {
             string strExtension = Path.GetExtension(p_strPath);
-            p_objInfo.szDisplayName = Path.GetFileName(p_strPath);
             p_objInfo.TypeName = string.IsNullOrEmpty(strExtension) ? "File" : strExtension.TrimStart('.').ToUpperInvariant() + " File";
             return new IntPtr(1);
         }

@@ -48,6 +48,12 @@ public class EmlReadTests
         Assert.Equal("Inner note", ((Mail)lstAttachments[2].EmbeddedMessage).Subject);
         Assert.Equal(lstAttachments, lstRaised);
         Assert.False(string.IsNullOrEmpty(objMail.MD5));
+        Assert.Contains(System.Text.Encoding.ASCII.GetString(lstAttachments[2].AsArray), System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(strPath)));
+
+        MailManipulator objManipulator = new MailManipulator();
+        byte[] arNoAt = System.Text.Encoding.ASCII.GetBytes("From: admin\r\nTo: bob@example.com\r\nMessage-ID: <no-at@example.com>\r\nDate: Mon, 14 Dec 2026 09:30:00 +0000\r\n\r\nbody\r\n");
+        Assert.True(objManipulator.MailHeaderPropertiesMapping(arNoAt, "folder", TestFiles.NewFolder(), null));
+        Assert.Equal(string.Empty, objManipulator.m_objMail.SenderEmailAddress);
     }
 
     [Fact]
@@ -112,6 +118,8 @@ public class EmlReadTests
         Assert.Equal(TestFiles.PdfBytes, objFound.AsArray);
         Assert.Equal(TestFiles.PdfBytes, objFoundChilkat.AsArray);
         Assert.Equal(new[] { "report.pdf", "inner.eml" }, objManipulator.GetAttachmentFromEml(strPath).Cast<Attachment>().Select(a => a.FileName));
+        Assert.Null(objManipulator.GetAttachmentUsingChilkat(strPath, new AttachmentID("r", "m", "f", "mail-1", "attachment_-9"), "folder", TestFiles.NewFolder()).AsArray);
+        Assert.Null(objManipulator.GetAttachmentUsingChilkat(strPath, new AttachmentID("r", "m", "f", "mail-1", "-9"), "folder", TestFiles.NewFolder()));
     }
 
     [Fact]

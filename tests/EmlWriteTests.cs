@@ -41,6 +41,7 @@ public class EmlWriteTests
     public void WrittenEmlReadsBackWithRecipientsBodyAttachmentsAndNestedMessage()
     {
         Mail objMail = NewMail("Quarterly report");
+        objMail.HTMLBody = "<p>html body Grüße</p><img src=\"cid:logo@test\">";
         string strPath = Path.Combine(TestFiles.NewFolder(), "out.eml");
 
         Assert.True(new MailManipulator().convertEmailItemToEml(ref objMail, strPath, TestFiles.NewFolder()));
@@ -51,7 +52,7 @@ public class EmlWriteTests
         Assert.Equal("alice@example.com", objRead.SenderEmailAddress);
         Assert.Equal("bob@example.com, dan@example.com", objRead.To);
         Assert.Equal("eve@example.com, fay@example.com", objRead.CC);
-        Assert.Contains("html body", objRead.HTMLBody);
+        Assert.Contains("html body Grüße", objRead.HTMLBody);
         Attachment[] arRead = objRead.Attachments.Cast<Attachment>().ToArray();
         Assert.Equal(TestFiles.PdfBytes, arRead.Single(a => a.FileName == "report.pdf").AsArray);
         Attachment objLogo = arRead.Single(a => a.Hidden);
@@ -70,6 +71,7 @@ public class EmlWriteTests
         Assert.True(new MailManipulator().convertEmailItemToEml(ref objMail, strPath, TestFiles.NewFolder()));
 
         Assert.Equal("BCC: carl@example.com", File.ReadAllLines(strPath)[0]);
+        Assert.Single(File.ReadAllLines(strPath), strLine => strLine.StartsWith("BCC:", System.StringComparison.OrdinalIgnoreCase));
     }
 
     [Fact]

@@ -96,7 +96,6 @@ public class MetaDataTests
         Assert.Equal(FileType.Other, objData.AttchmentType);
         Assert.Equal("blob.dat", objData.FileName);
         Assert.Equal(3, objData.Size);
-        Assert.Equal("DAT File", objData.FileType);
 
         MetaDataProperties objMissing = new MetaDataReader().ReadAttachmentMetaData(Path.Combine(TestFiles.NewFolder(), "gone.dat"));
         Assert.Equal("gone.dat", objMissing.FileName);

@@ -21,11 +21,14 @@ public class MsgTests
     {
         Mail objMail = NewMailWithNestedMsg("Quarterly report");
         objMail.To = "Bob <bob@example.com>; Dan <dan@example.com>";
+        objMail.Importance = EImportance.High;
         string strFolder = TestFiles.NewFolder();
         string strPath = Path.Combine(strFolder, "out.msg");
 
         Assert.True(new MailManipulator().convertEmailItemToMsg(ref objMail, strPath, TestFiles.NewFolder()));
         Assert.Equal(new[] { strPath }, Directory.GetFiles(strFolder));
+        using (MsgReader.Outlook.Storage.Message objStored = new MsgReader.Outlook.Storage.Message(strPath))
+            Assert.Equal(MsgReader.Outlook.MessageImportance.High, objStored.Importance);
 
         Mail objRead = new Mail();
         Assert.True(new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), null, ref objRead));

@@ -60,7 +60,7 @@ internal static class TestFiles
         objMessage.Body = objBuilder.ToMessageBody();
         using (MemoryStream objStream = new MemoryStream())
         {
-            objMessage.WriteTo(objStream);
+            objMessage.WriteTo(new FormatOptions { NewLineFormat = NewLineFormat.Dos }, objStream);
             return objStream.ToArray();
         }
     }

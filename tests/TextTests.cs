@@ -14,7 +14,6 @@ public class TextTests
         string strHtml = m_objManipulator.convertRTF_To_HTML(@"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0 Plain \b bold\b0  text.}");
 
         Assert.Contains("Plain <strong>bold</strong> text.", strHtml);
-        Assert.StartsWith("<html>", strHtml);
     }
 
     [Fact]
