@@ -32,18 +32,17 @@ namespace MailBee.Mime
 
         public bool LoadMessage(byte[] p_arData)
         {
+            m_objFrom = null;
             try
             {
                 m_objMessage = MimeMessage.Load(new MemoryStream(p_arData));
                 m_iSize = p_arData.Length;
                 m_objParts = new MimeParts(m_objMessage);
-                m_objFrom = null;
                 return true;
             }
             catch (Exception)
             {
                 m_objMessage = null;
-                m_objFrom = null;
                 return false;
             }
         }
