@@ -270,7 +270,6 @@ namespace Chilkat
                 {
                     try
                     {
-                        objEncoding.GetBytes(objText.Text);
                         objText.SetText(objEncoding, objText.Text);
                     }
                     catch (EncoderFallbackException)
