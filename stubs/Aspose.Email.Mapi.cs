@@ -18,9 +18,9 @@ namespace Aspose.Email.Mapi
 {
     public enum BodyContentType
     {
-        PlainText,
-        Html,
-        Rtf
+        PlainText = 1,
+        Html = 2,
+        Rtf = 3
     }
 
     public enum OutlookMessageFormat

@@ -38,6 +38,7 @@ public class MsgTests
         Assert.Equal("Bob; Dan", objRead.To);
         Assert.Equal("eve@example.com; fay@example.com", objRead.CC);
         Assert.Contains("html body", objRead.HTMLBody);
+        Assert.Equal(2, objRead.BodyFormat);
         Attachment[] arRead = objRead.Attachments.Cast<Attachment>().ToArray();
         Assert.Equal(TestFiles.PdfBytes, arRead.Single(a => a.FileName == "report.pdf").AsArray);
         Mail objInner = (Mail)arRead.Single(a => a.IsEmbeded).EmbeddedMessage;
