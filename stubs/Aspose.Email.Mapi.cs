@@ -347,8 +347,11 @@ namespace Aspose.Email.Mapi
                 if (Categories != null && Categories.Length > 0)
                     objEmail.AddProperty(NamedPropertyTags.PidNameKeywords, Categories);
                 foreach (MapiAttachment objAttachment in Attachments)
+                {
+                    string strContentId = objAttachment.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W);
                     objEmail.Attachments.Add(new MemoryStream(objAttachment.BinaryData ?? new byte[0]), objAttachment.LongFileName ?? objAttachment.FileName,
-                        -1, objAttachment.GetPropertyString(0x3716001F) == "inline", objAttachment.GetPropertyString(MapiPropertyTag.PR_ATTACH_CONTENT_ID_W));
+                        -1, !string.IsNullOrEmpty(strContentId) && objAttachment.GetPropertyString(0x3716001F) == "inline", strContentId);
+                }
                 objEmail.Save(p_strPath);
             }
         }

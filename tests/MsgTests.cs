@@ -44,6 +44,7 @@ public class MsgTests
         Mail objInner = (Mail)arRead.Single(a => a.IsEmbeded).EmbeddedMessage;
         Assert.Equal("Inner note", objInner.Subject);
         Assert.Equal("inner body", objInner.Body.Trim());
+        Assert.True(new MailManipulator().convertEmailItemToMsg(ref objRead, Path.Combine(TestFiles.NewFolder(), "again.msg"), TestFiles.NewFolder()));
 
         Mail objWithEml = EmlWriteTests.NewMail("eml inside");
         new MailManipulator().convertEmailItemToMsg(ref objWithEml, strPath, TestFiles.NewFolder());
