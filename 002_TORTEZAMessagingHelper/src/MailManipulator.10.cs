@@ -75,7 +75,8 @@ namespace TORTEZA.MessagingHelper
                 }
 
                 // These substring checks also match the notsp variants, because each plain name is
-                // contained in its notsp form.
+                // contained in its notsp form. The check for mixednotsp below therefore looks for
+                // each plain name with its ';', which its notsp form does not hold.
                 if (result.Contains("incoming") &&
                     result.Contains("external") &&
                     result.Contains("sent") &&
@@ -88,10 +89,10 @@ namespace TORTEZA.MessagingHelper
                     result = "internalnotsp";
                 }
 
-                if (!result.Contains("incoming") &&
-                    !result.Contains("external") &&
-                    !result.Contains("sent") &&
-                    !result.Contains("internal") &&
+                if (!(result + ";").Contains("incoming;") &&
+                    !(result + ";").Contains("external;") &&
+                    !(result + ";").Contains("sent;") &&
+                    !(result + ";").Contains("internal;") &&
                     !result.Contains("incomingnotsp") &&
                     result.Contains("externalnotsp") &&
                     result.Contains("sentnotsp")

@@ -228,6 +228,7 @@ namespace TORTEZA.MessagingHelper
                 catch (Exception ex)
                 {
                     m_objLogFile.Error(ex.Message + "-" + ex.StackTrace);
+                    return false;
                 }
                 finally
                 {
@@ -241,8 +242,8 @@ namespace TORTEZA.MessagingHelper
                 m_objLogFile.Info("EML File Does not Exist");
             }
             // Load failures are raised as exceptions so they are logged with Chilkat's
-            // LastErrorText, but the method still returns true. A missing file is only logged at
-            // Info level.
+            // LastErrorText, and the method returns false. A missing file is only logged at
+            // Info level and gives true.
             return true;
         }
 
@@ -262,10 +263,9 @@ namespace TORTEZA.MessagingHelper
             try
             {
                 objEmailMessage = new Chilkat.Email();
-                // The bytes are decoded as ASCII, so any byte above 0x7F becomes '?' before
-                // Chilkat sees the text. Raw 8-bit headers or bodies lose those characters;
-                // encoded-word and base64 content survives because it is pure ASCII.
-                strMimeContent = System.Text.Encoding.ASCII.GetString(p_mimeContent);
+                // The bytes are decoded as UTF-8, so raw 8-bit UTF-8 headers and bodies keep their
+                // characters; encoded-word and base64 content is pure ASCII and reads the same.
+                strMimeContent = System.Text.Encoding.UTF8.GetString(p_mimeContent);
                 bool blnMessageLoaded = objEmailMessage.SetFromMimeText(strMimeContent);
                 if (!blnMessageLoaded)
                 {
@@ -278,6 +278,7 @@ namespace TORTEZA.MessagingHelper
             catch (Exception ex)
             {
                 m_objLogFile.Error("EML File Does not Exist" + ex.Message + "-" + ex.StackTrace);
+                return false;
             }
             finally
             {
@@ -456,7 +457,9 @@ namespace TORTEZA.MessagingHelper
                                     }
                                     catch (Exception) { }
                                 }
-                                else
+                                // Without quotes the parsed name stays; the whole header
+                                // stands in only for a sender with no name, a bare address.
+                                else if (string.IsNullOrEmpty(m_objMail.SenderName))
                                     m_objMail.SenderName = objEmailMessage.GetHeaderField(strHeaderFieldName);
                             }
                         }
@@ -642,11 +645,11 @@ namespace TORTEZA.MessagingHelper
 
                             // FileName here may differ from strEMLFileName, because
                             // SetEmbeddedMessageAttachment may fill it from the subject and
-                            // sanitise it.
+                            // sanitise it, so the path is built from FileName.
                             if (string.IsNullOrEmpty(objAttachment.FileName))
                                 objAttachment.Attachment_Path = strFolderPath;
                             else
-                                objAttachment.Attachment_Path = strFolderPath + @"\" + strEMLFileName;
+                                objAttachment.Attachment_Path = strFolderPath + @"\" + objAttachment.FileName;
 
 
                             objAttachment.EmbeddedMessage = objAttachMessage;
@@ -714,6 +717,7 @@ namespace TORTEZA.MessagingHelper
             catch (Exception ex)
             {
                 m_objLogFile.Error(ex.Message + "-" + ex.StackTrace);
+                return false;
             }
             finally
             {
@@ -723,9 +727,8 @@ namespace TORTEZA.MessagingHelper
                     objMailMessage = null;
                 }
             }
-            // This returns true whenever the content is non-null, even if loading or mapping
-            // threw, because that exception is only logged. Callers cannot use the result to
-            // detect a parse failure.
+            // This returns true whenever the content is non-null and loading and mapping did not
+            // throw; an exception there is logged and gives false.
             return true;
         }
 
@@ -774,6 +777,7 @@ namespace TORTEZA.MessagingHelper
                 catch (Exception ex)
                 {
                     m_objLogFile.Error(ex.Message + "-" + ex.StackTrace);
+                    return false;
                 }
                 finally
                 {
@@ -786,8 +790,8 @@ namespace TORTEZA.MessagingHelper
             {
                 m_objLogFile.Info("EML File Does not Exist");
             }
-            // This returns true for a missing file and for a failed parse as well. It returns
-            // false only for a null or empty path.
+            // This returns true for a missing file as well. It returns false for a null or empty
+            // path and when loading or mapping throws.
             return true;
         }
     }

@@ -173,16 +173,16 @@ namespace TORTEZA.MessagingHelper
                         {
                             // An unknown charset name makes GetEncoding throw, so the charset is
                             // taken from a meta tag in the HTML body, or from the EML file text
-                            // when the body has none.
+                            // when the body has none (getCharSet then gives "us-ascii").
                             string l_sHTMLBody = getCharSet(m_objMail.HTMLBody);
-                            if (string.IsNullOrEmpty(l_sHTMLBody) && File.Exists(m_objMail.m_strEMLFilePath))
+                            if ((string.IsNullOrEmpty(l_sHTMLBody) || l_sHTMLBody == "us-ascii") && File.Exists(m_objMail.m_strEMLFilePath))
                             {
                                 string l_sEMLFileHTMLData = File.ReadAllText(m_objMail.m_strEMLFilePath);
                                 l_sHTMLBody = getCharSet(l_sEMLFileHTMLData);
                                 l_sHTMLBody = RemoveInvalidFileNameChars(l_sHTMLBody);
                             }
-                            // getCharSet returns "us-ascii" for empty input, so this lookup always
-                            // has a name to try.
+                            // getCharSet returns "us-ascii" for input without a charset, so this
+                            // lookup always has a name to try.
                             l_oCodePage = Encoding.GetEncoding(l_sHTMLBody);
                             if (l_oCodePage != null)
                             {

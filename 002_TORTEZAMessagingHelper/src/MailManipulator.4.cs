@@ -240,8 +240,12 @@ namespace TORTEZA.MessagingHelper
                 else
                 {
                     // This branch descends into an attached message without using an index token.
-                    // It uses the index last read, which is -1 if none has been read yet, and the
-                    // message found becomes the context for the next tokens.
+                    // It uses the index last read, and the message found becomes the context for
+                    // the next tokens. Before any index is read, such as for the empty token of an
+                    // ID that starts with a dash, there is nothing to descend into and the token is
+                    // passed over.
+                    if (indexParseAttachmentArray < 0)
+                        continue;
                     try
                     {
                         email = email.GetAttachedMessage(indexParseAttachmentArray);
@@ -477,14 +481,15 @@ namespace TORTEZA.MessagingHelper
                     else if (img.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Gif))
                         p_filename = p_filename + ".Gif";
                     else if (img.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Icon))
-                        p_filename = p_filename + ".Icon";
+                        p_filename = p_filename + ".ico";
                     else if (img.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.MemoryBmp))
                         p_filename = p_filename + ".MemoryBmp";
                     else if (img.RawFormat.Equals(System.Drawing.Imaging.ImageFormat.Tiff))
                         p_filename = p_filename + ".tiff";
                     else
                         p_filename = p_filename + ".file";
-
+                    img.Dispose();
+                    st.Dispose();
                 }
 
 
@@ -562,6 +567,7 @@ namespace TORTEZA.MessagingHelper
             {
                 m_objLogFile.Error(ex.Message + " -> " + ex.StackTrace);
             }
+            objOutlookComponent.Dispose();
 
             return arrAttachments;
         }
@@ -651,7 +657,8 @@ namespace TORTEZA.MessagingHelper
                     try
                     {
                         // If the charset is not known to .NET, the encoding stays null. The body
-                        // lookup below then throws and is logged, leaving both bodies empty.
+                        // lookup below then throws, is logged, and both bodies are copied as
+                        // Chilkat returns them.
                         emailCharSetEncoding = System.Text.Encoding.GetEncoding(objEmailMessage.Charset);
                         out_objReturnedEmail.InternetCodepage = emailCharSetEncoding.CodePage;
                     }
@@ -675,6 +682,8 @@ namespace TORTEZA.MessagingHelper
                     catch (Exception ex)
                     {
                         m_objLogFile.Error(ex.Message + " -> " + ex.StackTrace);
+                        out_objReturnedEmail.Body = objEmailMessage.Body;
+                        out_objReturnedEmail.HTMLBody = objEmailMessage.GetHtmlBody();
                     }
                 }
                 else
@@ -797,6 +806,7 @@ namespace TORTEZA.MessagingHelper
 
 
                         }
+                        email.Dispose();
 
                     }
                     catch (Exception ex)
@@ -813,9 +823,9 @@ namespace TORTEZA.MessagingHelper
                 operationSucceeded = true;
             }
 
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                m_objLogFile.Error(ex.Message + " -> " + ex.StackTrace);
             }
 
 

@@ -116,9 +116,8 @@ namespace TORTEZA.MessagingHelper
 
                 #region Conversion of the Body to HTML format
 
-                // Body source priority is HTMLBody, then ByteArrHtmlBody, then RTFBody. m_HtmlBody
-                // can therefore hold RTF text. m_charSet is applied to BodyEncoding in the
-                // Codepage region.
+                // Body source priority is HTMLBody, then ByteArrHtmlBody, then RTFBody, which is
+                // converted to HTML. m_charSet is applied to BodyEncoding in the Codepage region.
                 if (!(String.IsNullOrEmpty(p_emailItem.HTMLBody)))
                 {
                     m_charSet = getCharSet(p_emailItem.HTMLBody);
@@ -134,20 +133,27 @@ namespace TORTEZA.MessagingHelper
 
                     System.Text.Encoding encode = null;
                     // An InternetCodepage of -1 means no code page is set. A set code page wins
-                    // over the declared charset. An ISO-8859 or empty charset is decoded as ANSI.
-                    // Any other name is passed to Encoding.GetEncoding, which throws for unknown
-                    // names, and that aborts the whole conversion through the outer catch.
+                    // over the declared charset. An ISO-8859-1 or empty charset is decoded as ANSI.
+                    // Any other name, the other ISO-8859 parts among them, is passed to
+                    // Encoding.GetEncoding; a name it does not know is decoded as ANSI too.
                     if (p_emailItem.InternetCodepage != -1)
                     {
                         encode = System.Text.Encoding.GetEncoding(p_emailItem.InternetCodepage);
                         m_charSet = encode.BodyName;
                     }
-                    else if ((m_charSet.Contains(Constants.ISO_8859) || m_charSet.Trim() == ""))
+                    else if ((m_charSet.Equals(Constants.ISO_8859 + "-1", StringComparison.OrdinalIgnoreCase) || m_charSet.Trim() == ""))
                         encode = System.Text.Encoding.GetEncoding(Constants.ANSI);
                     else
                     {
-                        encode = System.Text.Encoding.GetEncoding(m_charSet);
-                        m_MessageToConvert.BodyEncoding = encode;
+                        try
+                        {
+                            encode = System.Text.Encoding.GetEncoding(m_charSet);
+                            m_MessageToConvert.BodyEncoding = encode;
+                        }
+                        catch (ArgumentException)
+                        {
+                            encode = System.Text.Encoding.GetEncoding(Constants.ANSI);
+                        }
                     }
 
                     m_HtmlBody = encode.GetString(p_emailItem.ByteArrHtmlBody);
@@ -156,7 +162,7 @@ namespace TORTEZA.MessagingHelper
                 {
                     try
                     {
-                        m_HtmlBody = p_emailItem.RTFBody;
+                        m_HtmlBody = convertRTF_To_HTML(p_emailItem.RTFBody);
                     }
                     catch (Exception ex)
                     {
@@ -1059,6 +1065,7 @@ namespace TORTEZA.MessagingHelper
                 }
                 catch (Exception objException)
                 {
+                    m_objLogFile.Error(objException.Message + " :: " + objException.StackTrace);
                     // This retry is taken only when the failure message matches this
                     // argument-range text and the header date has year 1 or 9999 with Local kind.
                     // Such dates come from SpecifyKind on an extreme SentOn or ReceivedDateTime.

@@ -93,7 +93,8 @@ namespace TORTEZA.MessagingHelper
 
                     System.Text.Encoding objEncoding = null;
                     // An InternetCodepage other than -1 takes precedence over the charset declared
-                    // in the HTML. An empty or Windows-1252 charset falls back to Windows-1252.
+                    // in the HTML. An empty, Windows-1252 or unknown charset falls back to
+                    // Windows-1252.
                     if (p_emailItem.InternetCodepage != -1)
                     {
                         objEncoding = System.Text.Encoding.GetEncoding(p_emailItem.InternetCodepage);
@@ -105,8 +106,14 @@ namespace TORTEZA.MessagingHelper
                             objEncoding = Encoding.GetEncoding("Windows-1252");
                         else
                         {
-                            objEncoding = Encoding.GetEncoding(strCharSet);
-                            objEml.Charset = strCharSet;
+                            try
+                            {
+                                objEncoding = Encoding.GetEncoding(strCharSet);
+                                objEml.Charset = strCharSet;
+                            }
+                            catch (ArgumentException)
+                            {
+                            }
                         }
                     }
 
@@ -627,10 +634,10 @@ namespace TORTEZA.MessagingHelper
                         if (!blnHeaderAlsoIncludesBCC)
                         {
                             var arrLines = File.ReadAllLines(p_emlFilePath);
-                            p_emailItem.BCC = p_emailItem.BCC.Replace("\r", "");
+                            p_emailItem.BCC = p_emailItem.BCC.Replace("\r", "").Replace("\n", " ");
                             // The saved file gets a "BCC:" line put in front of its first line,
                             // and only when the Bcc list was not already written as a header
-                            // field. Carriage returns are stripped first so the value stays on one
+                            // field. Line breaks are taken out first so the value stays on one
                             // line and does not break the header block.
                             arrLines[0] = "BCC: " + p_emailItem.BCC.Trim() + Environment.NewLine + arrLines[0];
                             File.WriteAllLines(p_emlFilePath, arrLines);

@@ -51,10 +51,10 @@ namespace TORTEZA.MessagingHelper
                             // the tag gets "cid:" with an empty id.
                             imageSource = (string)p_contentIDHash[imageNumber];
                             string imgTagNewValue = "<img src= \"cid:" + imageSource + "\">";
-                            // String.Replace swaps every occurrence of this tag in the whole body,
-                            // not just this one. Two identical tags are therefore both rewritten
-                            // on the first match. The later match then finds no text to replace.
-                            p_htmlBody = p_htmlBody.Replace(imgTag.Value, imgTagNewValue);
+                            // Only the first occurrence of this tag that is still in the body is
+                            // swapped, so two identical tags each get their own content ID.
+                            int intTagAt = p_htmlBody.IndexOf(imgTag.Value);
+                            p_htmlBody = p_htmlBody.Remove(intTagAt, imgTag.Value.Length).Insert(intTagAt, imgTagNewValue);
                             // Only the first src match in a tag is rewritten. Any further src-like
                             // text inside the same tag is left alone.
                             break;
@@ -312,11 +312,10 @@ namespace TORTEZA.MessagingHelper
                     objRecurrence = objTaskItem.ObjectRecurrence;
                 }
 
-                // This is read before the null check below, so a null recurrence, or an item of
-                // another type, throws here. The exception is logged, and no description is set.
-                objStartDateTime = objRecurrence.RecurrenceStartDate;
+                // A null recurrence, such as that of a non-recurring item, gives no description.
                 if (objRecurrence != null)
                 {
+                    objStartDateTime = objRecurrence.RecurrenceStartDate;
                     // The pattern is matched by its lower-cased ToString name. Any name other than
                     // daily, weekly, monthly or yearly leaves the description null, and null is
                     // then written to the item.

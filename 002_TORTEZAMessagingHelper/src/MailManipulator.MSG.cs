@@ -72,7 +72,7 @@ namespace TORTEZA.MessagingHelper
             {
                 // Paths longer than 259 characters are not loaded directly. The file is copied to
                 // the temp folder under a GUID name and loaded from that copy, so the path that is
-                // opened stays short.
+                // opened stays short. The copy is deleted once it is loaded.
                 if (Path.Length > 259)
                 {
                     //Copy the msg to a short temporary file path and load it from there.
@@ -85,6 +85,7 @@ namespace TORTEZA.MessagingHelper
                         File.Copy(Path, strGuidFilePath);
 
                         oMessage = MapiMessage.FromFile(strGuidFilePath);
+                        File.Delete(strGuidFilePath);
                     }
                     catch (Exception na3)
                     {
@@ -98,10 +99,12 @@ namespace TORTEZA.MessagingHelper
                 }
 
                 // PopulateMailFromMessage catches and logs its own errors. So once it returns,
-                // this method reports true.
+                // this method reports true, unless no message could be loaded.
                 this.PopulateMailFromMessage(oMessage, p_strFolderPath, p_strTempPath, p_oAttachmentFilter, ref pMail);
+                if (oMessage != null)
+                    oMessage.Dispose();
 
-                returnValue = true;
+                returnValue = oMessage != null;
             }
             catch (Exception na3)
             {

@@ -302,19 +302,20 @@ namespace TORTEZA.MessagingHelper
                 string NonHTML = p_StrSourceString.Replace("<p>&nbsp;</p>", " ");
                 NonHTML = NonHTML.Replace("&nbsp;", " ");
                 NonHTML = NonHTML.Replace("&zwnj;", "");
-                // Every remaining tag is replaced by a space at this point, so the later
-                // tag-specific patterns for style, script, iframe, pre, img, h2, p and br match
-                // only text that survived this pass, such as entity-encoded or broken markup.
-                // Moving this line later changes what those patterns remove.
+                // Style and script blocks are removed with their content before the tags go.
+                // Every remaining tag is then replaced by a space, so the later tag-specific
+                // patterns for iframe, pre, img, h2, p and br match only text that survived this
+                // pass, such as entity-encoded or broken markup. Moving this line later changes
+                // what those patterns remove.
+                NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<style.*>((.|\n)*?)</style>", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+                NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<script.*>((.|\n)*?)</script>", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<(.|\n)*?>", " ");
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"&#x.*?;", "");
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"@font-face {(.|\n)*?}", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-                NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<style.*>((.|\n)*?)</style>", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"/\*div{(.|\n)*?}\*/", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"/\*div{(.|\n)*?}\*/", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"/\*div{(.|\n)*?}\*/", " ", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"/\*div{(.|\n)*?}\*/", "");
-                NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<script.*>((.|\n)*?)</script>", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<iframe.*>.*?</iframe>", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<blockquote", "<p", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"</blockquote>", "</p>", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
@@ -332,8 +333,8 @@ namespace TORTEZA.MessagingHelper
                 NonHTML = NonHTML.Replace("&nbsp;", " ");
                 // Line breaks produced by the paragraph and break tags above become "|||" markers
                 // here, so the later regexes, which do not match across "\r\n", can span what were
-                // separate lines. The markers are then dropped altogether at the end, so the
-                // result has no line breaks.
+                // separate lines. Each marker becomes a space at the end, so the result has no
+                // line breaks and the words of adjacent lines stay apart.
                 NonHTML = NonHTML.Replace("\r\n", "|||");
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @"<!--.*?-->", "", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
                 // This removes from any "font-" up to the next closing brace, so ordinary words
@@ -347,15 +348,15 @@ namespace TORTEZA.MessagingHelper
                 NonHTML = System.Text.RegularExpressions.Regex.Replace(NonHTML, @" +", " ");
                 NonHTML = NonHTML.Replace("&nbsp;", " ");
                 //Run the Gauntlet!
-                string badChars = "|";
+                string badChars = "|||";
                 string temp = "";
-                // Each pass deletes every run of the current length of "|" and then lengthens the
-                // pattern by one, so longer runs are also cleared once the loop reaches their
-                // length. The bound is the string length at the time of each check, which shrinks
-                // as runs are removed; "temp" is built but never read.
+                // The first pass turns every "|||" marker into a space; the pattern then lengthens
+                // by one on each pass and finds nothing more, so a "|" or "||" of the text itself
+                // stays. The bound is the string length at the time of each check; "temp" is built
+                // but never read.
                 for (int i = 0; i < NonHTML.Length; i++)
                 {
-                    NonHTML = NonHTML.Replace(badChars, "");
+                    NonHTML = NonHTML.Replace(badChars, " ");
                     temp = temp.Replace("|", " ");
                     badChars = badChars + "|";
                     temp = temp + "|";

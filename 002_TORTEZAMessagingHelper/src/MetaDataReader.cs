@@ -52,7 +52,7 @@ namespace TORTEZA.MessagingHelper
                 {
                     m_FileType = FileType.Image;
                 }
-                else if (FilePath.ToLower().EndsWith(".pdf") || FilePath.ToLower().EndsWith(".pdfFormat")
+                else if (FilePath.ToLower().EndsWith(".pdf") || FilePath.ToLower().EndsWith(".pdfformat")
                     || FilePath.ToLower().EndsWith(".txt")||FilePath.ToLower().EndsWith(".text")
                     || FilePath.ToLower().EndsWith(".epsp"))
                 {
@@ -209,6 +209,7 @@ namespace TORTEZA.MessagingHelper
                 // Set after the Info lookups; a failure here keeps any fields already filled.
                 metaInfo.PDFPages = reader.NumberOfPages;
                 metaInfo.PdfVersion = reader.PdfVersion.ToString();
+                reader.Close();
             }
             catch (Exception Ex)
             {
@@ -272,6 +273,7 @@ namespace TORTEZA.MessagingHelper
                     // The product of the two DPI values, for example 96 × 96 = 9216, not a pixel
                     // count.
                     metaInfo.Resolution = img.VerticalResolution * img.HorizontalResolution;
+                    img.Dispose();
                     PP_MetaData = metaInfo;
                 }
             }
@@ -317,21 +319,21 @@ namespace TORTEZA.MessagingHelper
                             }
                             else
                             {
-                               if (propertyInfo.GetType().Equals(typeof(System.DateTime)))
+                               if (propertyInfo.PropertyType.Equals(typeof(System.DateTime)))
                                {
                                  propertyInfo.SetValue(PP_MetaData, Convert.ToDateTime(tag.Value), null);
                                }
                                 else if (propertyInfo.Name == "Software")
                                 {
                                     DateTime value = DateTime.MinValue;
-                                    // On a parse failure, TryParseExact sets the value to
-                                    // DateTime.MinValue, and that is what gets stored.
-                                    DateTime.TryParseExact(tag.Value,
+                                    // A value in this date form is stored as the date's text;
+                                    // any other value, such as a program name, is kept as it is.
+                                    bool bIsDate = DateTime.TryParseExact(tag.Value,
                                        "MMMM dd, yyyy HH:mm:ss.fff",
                                        System.Globalization.CultureInfo.InvariantCulture,
                                        System.Globalization.DateTimeStyles.None,
                                        out value);
-                                    propertyInfo.SetValue(PP_MetaData, value.ToString(), null);
+                                    propertyInfo.SetValue(PP_MetaData, bIsDate ? value.ToString() : tag.Value, null);
                                 }
                                 else
                                 {

@@ -314,12 +314,13 @@ namespace MailHashing
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                objLogger.LogError(StringTable.zoHUa5g7M7(0), "Unable to hash the file " + p_strFile, (ex));
             }
 
-            // The result is null when opening, reading or hashing failed, because the catch above
-            // is empty. Callers that format the result must handle null.
+            // The result is null when opening, reading or hashing failed; the failure is logged
+            // above. Callers that format the result must handle null.
             return arHash;
         }
         #endregion
@@ -417,11 +418,12 @@ namespace MailHashing
                     objLogger.LogError(StringTable.zoHUa5g7M7(0), StringTable.zoHUa5g7M7(494), (ex));
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                objLogger.LogError(StringTable.zoHUa5g7M7(0), "Unable to hash the file " + p_strFile, (ex));
             }
 
-            // If the file cannot be opened or read, the outer empty catch leaves the dictionary
+            // If the file cannot be opened or read, the failure is logged and the dictionary stays
             // empty. A caller indexing by enum_hash would then get KeyNotFoundException.
             return dicHashes;
         }
@@ -494,10 +496,9 @@ namespace MailHashing
                                 }
                                 else if (p_objMail.ByteArrHtmlBody != null && p_objMail.ByteArrHtmlBody.Length > 0)
                                 {
-                                    // ASCII decoding turns every byte above 127 into '?', so HTML
-                                    // bytes that differ only in non-ASCII content contribute the
-                                    // same text.
-                                    strHashObject += ASCIIEncoding.ASCII.GetString(p_objMail.ByteArrHtmlBody);
+                                    // UTF-8 decoding keeps non-ASCII content, so HTML bytes that
+                                    // differ in it contribute different text.
+                                    strHashObject += Encoding.UTF8.GetString(p_objMail.ByteArrHtmlBody);
                                 }
                                 //-- Get RTF Body 
                                 else if (!string.IsNullOrEmpty(p_objMail.RTFBody))
@@ -1607,7 +1608,7 @@ namespace MailHashing
                                 }
                                 else if (p_objMail.ByteArrHtmlBody != null && p_objMail.ByteArrHtmlBody.Length > 0)
                                 {
-                                    p_strHashObject += ASCIIEncoding.ASCII.GetString(p_objMail.ByteArrHtmlBody);
+                                    p_strHashObject += Encoding.UTF8.GetString(p_objMail.ByteArrHtmlBody);
                                 }
                                 //-- Get RTF Body 
                                 else if (!string.IsNullOrEmpty(p_objMail.RTFBody))
@@ -1729,7 +1730,7 @@ namespace MailHashing
                                 }
                                 else if (p_objMail.ByteArrHtmlBody != null && p_objMail.ByteArrHtmlBody.Length > 0)
                                 {
-                                    p_strHashObject += ASCIIEncoding.ASCII.GetString(p_objMail.ByteArrHtmlBody);
+                                    p_strHashObject += Encoding.UTF8.GetString(p_objMail.ByteArrHtmlBody);
                                 }
                                 //-- Get RTF Body 
                                 else if (!string.IsNullOrEmpty(p_objMail.RTFBody))
@@ -2544,8 +2545,8 @@ namespace MailHashing
                 //-- Update created second element with remaining second and assign created second value to variable.
                 else
                 {
-                    iPrevSec = iSec;
-                    p_strCreatedSec = StringTable.zoHUa5g7M7(3548) + iCreatedSec.ToString();
+                    iCreatedSec = iSec;
+                    p_strCreatedSec = iCreatedSec.ToString();
                 }
 
                 //-- Update day element with 0 in case of null or empty day and assign whole day value to variable.
@@ -2739,10 +2740,11 @@ namespace MailHashing
                     MD5 md5Hasher = MD5.Create();
 
                     // Convert the input string to a byte array and compute the hash.
-                    byte[] data = ASCIIEncoding.ASCII.GetBytes(input);
+                    byte[] data = Encoding.UTF8.GetBytes(input);
 
                     //-- create hash based on data 
                     byte[] hash = md5Hasher.ComputeHash(data);
+                    md5Hasher.Dispose();
 
                     // Loop through each byte of the hashed data 
                     // and format each one as a hexadecimal string.
@@ -2782,7 +2784,7 @@ namespace MailHashing
             sBuilder = new StringBuilder();
             try
             {
-                // Null or empty input returns an empty string. The same ASCII and per-byte
+                // Null or empty input returns an empty string. The same UTF-8 and per-byte
                 // formatting rules as createMD5Hash apply.
                 if (!string.IsNullOrEmpty(input))
                 {
@@ -2790,9 +2792,10 @@ namespace MailHashing
                     sha1Hash = SHA1.Create();
 
                     // Convert the input string to a byee array and compute the hash.
-                    data = ASCIIEncoding.ASCII.GetBytes(input);
+                    data = Encoding.UTF8.GetBytes(input);
                     //-- create hash based on data 
                     hash = sha1Hash.ComputeHash(data);
+                    sha1Hash.Dispose();
 
                     // Loop through each byte of the hashed data and format each one as a hexadecimal string.
                     for (int iCount = 0; iCount < hash.Length; iCount++)
@@ -2828,16 +2831,17 @@ namespace MailHashing
             sBuilder = new StringBuilder();
             try
             {
-                // Null or empty input returns an empty string. The same ASCII and per-byte
+                // Null or empty input returns an empty string. The same UTF-8 and per-byte
                 // formatting rules as createMD5Hash apply.
                 if (!string.IsNullOrEmpty(input))
                 {
                     //-- create sha256 hash object
                     sha256Hash = SHA256.Create();
                     // Convert the input string to a byee array and compute the hash.
-                    data = ASCIIEncoding.ASCII.GetBytes(input);
+                    data = Encoding.UTF8.GetBytes(input);
                     //-- create hash based on data 
                     hash = sha256Hash.ComputeHash(data);
+                    sha256Hash.Dispose();
                     // Loop through each byte of the hashed data and format each one as a hexadecimal string.
                     for (int iCount = 0; iCount < hash.Length; iCount++)
                     {
