@@ -67,6 +67,7 @@ public class EmlReadTests
         Mail objMail = objManipulator.m_objMail;
 
         AssertFullMailFields(objMail);
+        Assert.Equal("Alice", objMail.SenderName);
         List<Attachment> lstAttachments = Attachments(objMail);
         Assert.Equal(new[] { "report.pdf", "logo.png", "inner.eml" }, lstAttachments.Select(a => a.FileName));
         Assert.Equal(TestFiles.PdfBytes, lstAttachments[0].AsArray);
@@ -75,6 +76,11 @@ public class EmlReadTests
         Assert.Equal("Inner note", ((Mail)lstAttachments[2].EmbeddedMessage).Subject);
         foreach (Attachment objAttachment in lstAttachments)
             Assert.Equal(objAttachment.FileName, objManipulator.GetAttachmentUsingChilkat(strPath, objAttachment.Attachment_ID, "folder", TestFiles.NewFolder()).FileName);
+
+        MailManipulator objRaw = new MailManipulator();
+        Assert.True(objRaw.MailHeaderPropertiesMappingUsingChilkat(System.Text.Encoding.UTF8.GetBytes("From: zoe@example.com\r\nSubject: Grüße\r\n\r\nbody\r\n"), "folder", TestFiles.NewFolder()));
+        Assert.Equal("Grüße", objRaw.m_objMail.Subject);
+        Assert.Equal("zoe@example.com", objRaw.m_objMail.SenderName);
     }
 
     [Fact]
@@ -117,6 +123,7 @@ public class EmlReadTests
         Assert.Equal("report.pdf", objFound.FileName);
         Assert.Equal(TestFiles.PdfBytes, objFound.AsArray);
         Assert.Equal(TestFiles.PdfBytes, objFoundChilkat.AsArray);
+        Assert.Equal(TestFiles.PdfBytes, objManipulator.GetAttachmentUsingChilkat(strPath, new AttachmentID("r", "m", "f", "mail-1", "-attachment_-0"), "folder", TestFiles.NewFolder()).AsArray);
         Assert.Equal(new[] { "report.pdf", "inner.eml" }, objManipulator.GetAttachmentFromEml(strPath).Cast<Attachment>().Select(a => a.FileName));
         Assert.Null(objManipulator.GetAttachmentUsingChilkat(strPath, new AttachmentID("r", "m", "f", "mail-1", "attachment_-9"), "folder", TestFiles.NewFolder()).AsArray);
         Assert.Null(objManipulator.GetAttachmentUsingChilkat(strPath, new AttachmentID("r", "m", "f", "mail-1", "-9"), "folder", TestFiles.NewFolder()));

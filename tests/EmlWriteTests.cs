@@ -60,6 +60,10 @@ public class EmlWriteTests
         Assert.Contains("cid:" + objLogo.ContentID, objRead.HTMLBody);
         Assert.Equal("Inner note", ((Mail)arRead.Single(a => a.IsEmbeded).EmbeddedMessage).Subject);
         Assert.Single(Directory.GetFiles(Path.GetDirectoryName(strPath)));
+
+        Mail objBytes = new Mail { Subject = "bytes", SenderEmailAddress = "alice@example.com", ByteArrHtmlBody = System.Text.Encoding.ASCII.GetBytes("<meta content=\"text/html;charset=x-unknown\"><p>byte body</p>") };
+        Assert.True(new MailManipulator().convertEmailItemToEml(ref objBytes, strPath, TestFiles.NewFolder()));
+        Assert.Contains("byte body", ReadBack(strPath).HTMLBody);
     }
 
     [Fact]

@@ -72,6 +72,8 @@ public class HashTests
             string[] arOther = AllHashes(objManipulator, objOther);
             Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual(arFirst[i], arOther[i]));
         }
+        string[] arUmlaut = AllHashes(objManipulator, NewMail("Grüße", "a@example.com", "body", "a.pdf")), arOtherUmlaut = AllHashes(objManipulator, NewMail("Größe", "a@example.com", "body", "a.pdf"));
+        Assert.All(Enumerable.Range(0, 3), i => Assert.NotEqual(arUmlaut[i], arOtherUmlaut[i]));
     }
 
     [Fact]

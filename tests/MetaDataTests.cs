@@ -61,11 +61,12 @@ public class MetaDataTests
     [Fact]
     public void JpegGivesItsExifMakeAndModel()
     {
-        JpegImageProperties objJpeg = Assert.IsType<JpegImageProperties>(new MetaDataReader().ReadAttachmentMetaData(Write("photo.jpg", TestFiles.JpegWithExif("Acme", "Cam 1"))));
+        JpegImageProperties objJpeg = Assert.IsType<JpegImageProperties>(new MetaDataReader().ReadAttachmentMetaData(Write("photo.jpg", TestFiles.JpegWithExif("Acme", "Cam 1", "Paint 2"))));
 
         Assert.Equal(FileType.JpegImage, objJpeg.AttchmentType);
         Assert.Equal("Acme", objJpeg.Make);
         Assert.Equal("Cam 1", objJpeg.Model);
+        Assert.Equal("Paint 2", objJpeg.Software);
         Assert.Equal("photo.jpg", objJpeg.FileName);
     }
 

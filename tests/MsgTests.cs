@@ -53,6 +53,16 @@ public class MsgTests
         Mail objInnerEml = (Mail)objRead.Attachments.Cast<Attachment>().Single(a => a.IsEmbeded).EmbeddedMessage;
         Assert.Equal("Inner note", objInnerEml.Subject);
         Assert.Equal("folder-7", objInnerEml.m_objMailID.m_objFolderID.m_strFolderID);
+
+        foreach (string strCharset in new[] { "iso-8859-5", "x-unknown" })
+        {
+            Mail objBytes = new Mail { Subject = strCharset, SenderEmailAddress = "alice@example.com", ByteArrHtmlBody = System.Text.Encoding.GetEncoding("iso-8859-5").GetBytes("<meta content=\"text/html;charset=" + strCharset + "\"><p>Привет</p>") };
+            Assert.True(new MailManipulator().convertEmailItemToMsg(ref objBytes, strPath, TestFiles.NewFolder()));
+            objRead = new Mail();
+            Assert.True(new MailManipulator().MailHeaderPropertyMapping_MSG(strPath, "folder", TestFiles.NewFolder(), null, ref objRead));
+            Assert.Equal(strCharset == "x-unknown", !objRead.HTMLBody.Contains("Привет"));
+        }
+        Assert.False(new MailManipulator().MailHeaderPropertyMapping_MSG(Path.Combine(strFolder, new string('x', 260) + ".msg"), "folder", TestFiles.NewFolder(), null, ref objRead));
     }
 
     [Fact]

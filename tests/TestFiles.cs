@@ -65,8 +65,8 @@ internal static class TestFiles
         }
     }
 
-    /// <summary>A JPEG whose EXIF block (APP1) holds a Make and a Model.</summary>
-    internal static byte[] JpegWithExif(string p_strMake, string p_strModel)
+    /// <summary>A JPEG whose EXIF block (APP1) holds a Make, a Model and a Software.</summary>
+    internal static byte[] JpegWithExif(string p_strMake, string p_strModel, string p_strSoftware)
     {
         byte[] arJpeg;
         using (Bitmap objBitmap = new Bitmap(8, 8))
@@ -75,15 +75,15 @@ internal static class TestFiles
             objBitmap.Save(objStream, ImageFormat.Jpeg);
             arJpeg = objStream.ToArray();
         }
-        byte[] arMake = Encoding.ASCII.GetBytes(p_strMake + "\0"), arModel = Encoding.ASCII.GetBytes(p_strModel + "\0");
+        byte[] arMake = Encoding.ASCII.GetBytes(p_strMake + "\0"), arModel = Encoding.ASCII.GetBytes(p_strModel + "\0"), arSoftware = Encoding.ASCII.GetBytes(p_strSoftware + "\0");
         MemoryStream objTiff = new MemoryStream();
         BinaryWriter objWriter = new BinaryWriter(objTiff);
         objWriter.Write(Encoding.ASCII.GetBytes("II"));
         objWriter.Write((short)42);
         objWriter.Write(8);
-        objWriter.Write((short)2);
-        int iData = 8 + 2 + 2 * 12 + 4;
-        foreach (var objEntry in new[] { Tuple.Create((short)0x010F, arMake), Tuple.Create((short)0x0110, arModel) })
+        objWriter.Write((short)3);
+        int iData = 8 + 2 + 3 * 12 + 4;
+        foreach (var objEntry in new[] { Tuple.Create((short)0x010F, arMake), Tuple.Create((short)0x0110, arModel), Tuple.Create((short)0x0131, arSoftware) })
         {
             objWriter.Write(objEntry.Item1);
             objWriter.Write((short)2);
@@ -94,6 +94,7 @@ internal static class TestFiles
         objWriter.Write(0);
         objWriter.Write(arMake);
         objWriter.Write(arModel);
+        objWriter.Write(arSoftware);
         byte[] arExif = Encoding.ASCII.GetBytes("Exif\0\0");
         int iLength = 2 + arExif.Length + (int)objTiff.Length;
         MemoryStream objResult = new MemoryStream();

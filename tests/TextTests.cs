@@ -34,6 +34,11 @@ public class TextTests
         Hashtable objIds = new Hashtable { { 0, "first@id" }, { 1, "second@id" } };
         m_objManipulator.parseImgTagForInlineImages(ref strBody, ref objIds);
         Assert.Equal("<p><img src= \"cid:first@id\"><img src= \"cid:second@id\"></p>", strBody);
+
+        strBody = "<img src=\"same.png\"><img src=\"same.png\">";
+        m_objManipulator.parseImgTagForInlineImages(ref strBody, ref objIds);
+        Assert.Equal("<img src= \"cid:first@id\"><img src= \"cid:second@id\">", strBody);
+        Assert.Equal("Text a | b next line", m_objManipulator.StripHTML("<style>p { color: red; }</style><script>var x = 1;</script><p>Text a | b\r\nnext line</p>").Trim());
     }
 
     [Fact]
@@ -82,6 +87,10 @@ public class TextTests
         string strValid = "effective " + dtStart.ToShortDateString() + " valid until " + dtUntil.ToShortDateString() + "; " + strTime;
         m_objManipulator.SetRecurrenceString(ref objMonthly);
         Assert.Equal("The ext incoming of every month " + strValid, objMonthly.RecurrenceString);
+
+        objDay.Week_Day = "a.6;b.0";
+        m_objManipulator.SetRecurrenceString(ref objMonthly);
+        Assert.Equal("The ext mixednotsp of every month " + strValid, objMonthly.RecurrenceString);
 
         objDay.RecSubType = RecSubType.Specific_Date;
         objDay.DayOfMonth = 15;

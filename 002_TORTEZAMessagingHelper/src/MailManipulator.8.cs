@@ -113,6 +113,9 @@ namespace TORTEZA.MessagingHelper
                             }
                             catch (ArgumentException)
                             {
+                                // The unknown name is dropped, so the EML is written in
+                                // Windows-1252 as well.
+                                strCharSet = string.Empty;
                             }
                         }
                     }
