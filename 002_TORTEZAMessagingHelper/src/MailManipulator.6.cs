@@ -141,7 +141,7 @@ namespace TORTEZA.MessagingHelper
                         encode = System.Text.Encoding.GetEncoding(p_emailItem.InternetCodepage);
                         m_charSet = encode.BodyName;
                     }
-                    else if ((m_charSet.Equals(Constants.ISO_8859 + "-1", StringComparison.OrdinalIgnoreCase) || m_charSet.Trim() == ""))
+                    else if ((m_charSet.Trim().Equals(Constants.ISO_8859 + "-1", StringComparison.OrdinalIgnoreCase) || m_charSet.Trim() == ""))
                         encode = System.Text.Encoding.GetEncoding(Constants.ANSI);
                     else
                     {
