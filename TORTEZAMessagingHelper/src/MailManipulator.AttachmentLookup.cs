@@ -47,7 +47,7 @@ namespace TORTEZA.MessagingHelper
             if (String.IsNullOrEmpty(p_objAttachmentId.m_strAttachmentID))
                 return null;
 
-            String strRootOfOleRoot = "";
+            String strAttachedMessageName = "";
             SysMessagingItems.Attachment objAttachment = null;
             System.Collections.ArrayList arrAttachments = null;
 
@@ -168,7 +168,7 @@ namespace TORTEZA.MessagingHelper
                     indexParseAttachmentArray = Convert.ToInt32((string)queTreeIndex.Dequeue());
                     // The name is read before the nested message is opened, because the next line
                     // replaces email with the attached message.
-                    strRootOfOleRoot = email.GetAttachedMessageFilename(indexParseAttachmentArray);
+                    strAttachedMessageName = email.GetAttachedMessageFilename(indexParseAttachmentArray);
 
                     try
                     {
@@ -177,10 +177,10 @@ namespace TORTEZA.MessagingHelper
 
                         // An attached message without a file name is named after its subject, with
                         // ".eml" added.
-                        if (String.IsNullOrEmpty(strRootOfOleRoot))
-                            strRootOfOleRoot = email.Subject + ".eml";
+                        if (String.IsNullOrEmpty(strAttachedMessageName))
+                            strAttachedMessageName = email.Subject + ".eml";
 
-                        strRootOfOleRoot = RemoveInvalidCharsFromFileName(strRootOfOleRoot);
+                        strAttachedMessageName = RemoveInvalidCharsFromFileName(strAttachedMessageName);
 
 
                         // A null prefix is passed, so the IDs of the nested message's own
@@ -195,12 +195,12 @@ namespace TORTEZA.MessagingHelper
                             objMailhelper.Size = email.Size;
                             objMailhelper.Attachment_ID = p_objAttachmentId;
 
-                            if (string.IsNullOrEmpty(strRootOfOleRoot))
+                            if (string.IsNullOrEmpty(strAttachedMessageName))
                                 objMailhelper.Attachment_Path = p_strFolderPath;
                             else
-                                objMailhelper.Attachment_Path = p_strFolderPath + @"\" + strRootOfOleRoot;
+                                objMailhelper.Attachment_Path = p_strFolderPath + @"\" + strAttachedMessageName;
 
-                            objMailhelper.EmbededFileName = strRootOfOleRoot;
+                            objMailhelper.EmbededFileName = strAttachedMessageName;
 
                             objAttachment = GetAttachmentInfoFromEmbededMail(ref objMailhelper);
 
@@ -294,7 +294,7 @@ namespace TORTEZA.MessagingHelper
                 if (String.IsNullOrEmpty(p_objAttachmentId.m_strAttachmentID))
                     return null;
 
-                String strRootOfOleRoot = "";
+                String strAttachedMessageName = "";
                 SysMessagingItems.Attachment objAttachment = null;
                 System.Collections.ArrayList arrAttachments = null;
                 MailBee.Mime.MailMessage email = new MailBee.Mime.MailMessage();
@@ -379,7 +379,7 @@ namespace TORTEZA.MessagingHelper
                         MailBee.Mime.Attachment att = email.Attachments[indexParseAttachmentArray];
                         // The file name is taken before email is replaced by the encapsulated
                         // message.
-                        strRootOfOleRoot = att.Filename;
+                        strAttachedMessageName = att.Filename;
 
                         try
                         {
@@ -387,10 +387,10 @@ namespace TORTEZA.MessagingHelper
                             email = att.GetEncapsulatedMessage();
 
 
-                            if (String.IsNullOrEmpty(strRootOfOleRoot))
-                                strRootOfOleRoot = email.Subject + ".eml";
+                            if (String.IsNullOrEmpty(strAttachedMessageName))
+                                strAttachedMessageName = email.Subject + ".eml";
 
-                            strRootOfOleRoot = RemoveInvalidCharsFromFileName(strRootOfOleRoot);
+                            strAttachedMessageName = RemoveInvalidCharsFromFileName(strAttachedMessageName);
 
 
                             // The nested mail is converted with the owning mail's ID, passed as
@@ -407,12 +407,12 @@ namespace TORTEZA.MessagingHelper
                                 objMailhelper.Size = email.Size;
                                 objMailhelper.Attachment_ID = p_objAttachmentId;
 
-                                if (string.IsNullOrEmpty(strRootOfOleRoot))
+                                if (string.IsNullOrEmpty(strAttachedMessageName))
                                     objMailhelper.Attachment_Path = p_strFolderPath;
                                 else
-                                    objMailhelper.Attachment_Path = p_strFolderPath + @"\" + strRootOfOleRoot;
+                                    objMailhelper.Attachment_Path = p_strFolderPath + @"\" + strAttachedMessageName;
 
-                                objMailhelper.EmbededFileName = strRootOfOleRoot;
+                                objMailhelper.EmbededFileName = strAttachedMessageName;
 
                                 objAttachment = GetAttachmentInfoFromEmbededMail(ref objMailhelper);
 
@@ -515,7 +515,7 @@ namespace TORTEZA.MessagingHelper
         {
             SysMessagingItems.Attachment objAttachmentInfo = null;
             System.Collections.ArrayList arrAttachments = null;
-            MailBee.Mime.MailMessage objOutlookComponent = new MailBee.Mime.MailMessage();
+            MailBee.Mime.MailMessage objMailMessage = new MailBee.Mime.MailMessage();
 
             if (String.IsNullOrEmpty(p_strEMLFilePath))
                 return null;
@@ -523,11 +523,11 @@ namespace TORTEZA.MessagingHelper
             try
             {
 
-                bool success = objOutlookComponent.LoadMessage(p_strEMLFilePath);
+                bool success = objMailMessage.LoadMessage(p_strEMLFilePath);
                 if (!success)
                     return null;
 
-                int count = objOutlookComponent.Attachments.Count;
+                int count = objMailMessage.Attachments.Count;
                 arrAttachments = new System.Collections.ArrayList();
 
                 for (int index = 0; index < count; index++)
@@ -535,7 +535,7 @@ namespace TORTEZA.MessagingHelper
                     try
                     {
                         objAttachmentInfo = new SysMessagingItems.Attachment();
-                        MailBee.Mime.Attachment att = objOutlookComponent.Attachments[index];
+                        MailBee.Mime.Attachment att = objMailMessage.Attachments[index];
                         // Inline parts are skipped entirely and are not added to the list.
                         if (!att.IsInline)
                         {
@@ -567,7 +567,7 @@ namespace TORTEZA.MessagingHelper
             {
                 m_objLogFile.Error(ex.Message + " -> " + ex.StackTrace);
             }
-            objOutlookComponent.Dispose();
+            objMailMessage.Dispose();
 
             return arrAttachments;
         }
@@ -585,7 +585,7 @@ namespace TORTEZA.MessagingHelper
                                      String p_strSavingLocation,
                                      String p_strAssemblyBaseDirectory)
         {
-            string strCcRecipients = string.Empty;
+            string strRecipientList = string.Empty;
             string strRecipientEmailAdress = string.Empty;
             System.Text.Encoding emailCharSetEncoding = null;
             bool operationSucceeded = false;
@@ -600,7 +600,7 @@ namespace TORTEZA.MessagingHelper
                 out_objReturnedEmail.SentOn = objEmailMessage.EmailDate;
                 out_objReturnedEmail.LastModificationTime = objEmailMessage.EmailDate;
 
-                strCcRecipients = strRecipientEmailAdress = String.Empty;
+                strRecipientList = strRecipientEmailAdress = String.Empty;
                 // Addresses are joined with ";". For example, To addresses a, b and c give
                 // "a;b;c". The separator is added whenever another index follows, whether or not
                 // that address is empty.
@@ -609,44 +609,44 @@ namespace TORTEZA.MessagingHelper
                     strRecipientEmailAdress = (objEmailMessage.GetTo(i));
                     if (!String.IsNullOrEmpty(strRecipientEmailAdress))
                     {
-                        strCcRecipients += (strRecipientEmailAdress);
+                        strRecipientList += (strRecipientEmailAdress);
                         if ((i + 1) < objEmailMessage.NumTo)
-                            strCcRecipients += ";";
+                            strRecipientList += ";";
                     }
                 }
-                out_objReturnedEmail.To = strCcRecipients;
+                out_objReturnedEmail.To = strRecipientList;
 
 
 
 
-                strCcRecipients = strRecipientEmailAdress = String.Empty;
+                strRecipientList = strRecipientEmailAdress = String.Empty;
                 for (int i = 0; i < objEmailMessage.NumCC; i++)
                 {
                     strRecipientEmailAdress = (objEmailMessage.GetCC(i));
                     if (!String.IsNullOrEmpty(strRecipientEmailAdress))
                     {
-                        strCcRecipients += (strRecipientEmailAdress);
+                        strRecipientList += (strRecipientEmailAdress);
                         if ((i + 1) < objEmailMessage.NumCC)
-                            strCcRecipients += ";";
+                            strRecipientList += ";";
                     }
                 }
-                out_objReturnedEmail.CC = strCcRecipients;
+                out_objReturnedEmail.CC = strRecipientList;
 
 
 
 
-                strCcRecipients = strRecipientEmailAdress = String.Empty;
+                strRecipientList = strRecipientEmailAdress = String.Empty;
                 for (int i = 0; i < objEmailMessage.NumBcc; i++)
                 {
                     strRecipientEmailAdress = (objEmailMessage.GetBcc(i));
                     if (!String.IsNullOrEmpty(strRecipientEmailAdress))
                     {
-                        strCcRecipients += (strRecipientEmailAdress);
+                        strRecipientList += (strRecipientEmailAdress);
                         if ((i + 1) < objEmailMessage.NumBcc)
-                            strCcRecipients += ";";
+                            strRecipientList += ";";
                     }
                 }
-                out_objReturnedEmail.BCC = strCcRecipients;
+                out_objReturnedEmail.BCC = strRecipientList;
 
 
                 /* read character set of string body
@@ -723,7 +723,6 @@ namespace TORTEZA.MessagingHelper
                         // is still added.
                         objAttachmentInfo.Attachment_ID.m_objItemID = m_objMail.m_objMailID;
                         objAttachmentInfo.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
-                        objAttachmentInfo.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
                         objAttachmentInfo.Attachment_ID.m_strAttachmentID = p_strFileName + @"-" + ConcatWithSeparator(SysMessagingCommonDefinition.C_A, index.ToString());
                     }
                     catch (Exception)
@@ -755,7 +754,7 @@ namespace TORTEZA.MessagingHelper
                 for (int index = 0; index < objEmailMessage.NumAttachedMessages; index++)
                 {
 
-                    string strRootOfOleRoot = objEmailMessage.GetAttachedMessageFilename(index);
+                    string strAttachedMessageName = objEmailMessage.GetAttachedMessageFilename(index);
 
                     try
                     {
@@ -781,7 +780,7 @@ namespace TORTEZA.MessagingHelper
                             {
 
                             }
-                            objMailhelper.EmbededFileName = strRootOfOleRoot;
+                            objMailhelper.EmbededFileName = strAttachedMessageName;
                             objAttachmentInfo = GetAttachmentInfoFromEmbededMail(ref objMailhelper);
 
                             // The data of the nested message is set from the Chilkat message,
@@ -793,7 +792,7 @@ namespace TORTEZA.MessagingHelper
                                 if (string.IsNullOrEmpty(objAttachmentInfo.FileName))
                                     objAttachmentInfo.Attachment_Path = p_strSavingLocation;
                                 else
-                                    objAttachmentInfo.Attachment_Path = p_strSavingLocation + @"\" + strRootOfOleRoot;
+                                    objAttachmentInfo.Attachment_Path = p_strSavingLocation + @"\" + strAttachedMessageName;
 
                                 objAttachmentInfo.EmbeddedMessage = objMailhelper;
 

@@ -254,31 +254,31 @@ namespace TORTEZA.MessagingHelper
                                             fileName = RemoveInvalidCharsFromFileName(fileName);
                                         }
                                     }
-                                    SysMessagingItems.Mail email1 = null;
+                                    SysMessagingItems.Mail nestedMail = null;
                                     // The nested message is converted with this method's own list
                                     // passed by ref, and the nested call assigns that same list to
                                     // its Attachments. So the nested message's attachments land
                                     // flat in this mail's list, ahead of the entry for the nested
                                     // message itself, and both mails share one list object.
-                                    if (ConvertMailToItemRecursive(objEncappMsg, out email1, ConcatWithSeparator("_Attach_", i.ToString()), sMailOutPutDir, ref attachmentList, sMailId_emlPath, objMailID, fill_byte_array))
+                                    if (ConvertMailToItemRecursive(objEncappMsg, out nestedMail, ConcatWithSeparator("_Attach_", i.ToString()), sMailOutPutDir, ref attachmentList, sMailId_emlPath, objMailID, fill_byte_array))
                                     {
                                         // Set again here from the encapsulated message, after the
                                         // nested call has already copied the same Size value.
-                                        email1.Size  = objEncappMsg.Size  ;
+                                        nestedMail.Size  = objEncappMsg.Size  ;
                                         try
                                         {
-                                            email1.Attachment_ID = new SysMessagingItems.AttachmentID(); 
+                                            nestedMail.Attachment_ID = new SysMessagingItems.AttachmentID(); 
  
                                                
-                                            email1.Attachment_ID.m_objItemID = objMailID;
-                                            email1.Attachment_ID.m_objItemID.m_strGenericID = objMailID.m_strMailID;
-                                            email1.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("_Attach_", i.ToString());
+                                            nestedMail.Attachment_ID.m_objItemID = objMailID;
+                                            nestedMail.Attachment_ID.m_objItemID.m_strGenericID = objMailID.m_strMailID;
+                                            nestedMail.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("_Attach_", i.ToString());
                                         }
                                         catch (Exception exb) { }
-                                        email1.EmbededFileName = fileName;
+                                        nestedMail.EmbededFileName = fileName;
                                         
 
-                                        attachment = GetAttachmentInfoFromEmbededMail(ref email1);
+                                        attachment = GetAttachmentInfoFromEmbededMail(ref nestedMail);
                                         // The test uses the attachment's FileName, but the path is
                                         // built from the cleaned fileName. A nonempty FileName
                                         // with an empty cleaned name yields the directory followed
@@ -287,7 +287,7 @@ namespace TORTEZA.MessagingHelper
                                             attachment.Attachment_Path = sMailOutPutDir;
                                         else
                                             attachment.Attachment_Path = sMailOutPutDir + "\\" +fileName;
-                                        attachment.EmbeddedMessage = email1;
+                                        attachment.EmbeddedMessage = nestedMail;
                                         attachmentList.Add(attachment);
                                         if (eGetAttachment != null)
                                             eGetAttachment(attachment);
@@ -539,29 +539,29 @@ namespace TORTEZA.MessagingHelper
                                         fileName = RemoveInvalidCharsFromFileName(fileName);
                                     }
                                 }
-                                SysMessagingItems.Mail email1 = null;
+                                SysMessagingItems.Mail nestedMail = null;
                                 // The nested message gets its own list. Only one entry, carrying
                                 // the nested mail as EmbeddedMessage, is added to this mail's
                                 // list.
-                                if (ConvertMailToItem(objEncappMsg, out email1, ConcatWithSeparator("_Attach_", i.ToString()), sMailOutPutDir, sMailId_emlPath, objMailID, fill_byte_array))
+                                if (ConvertMailToItem(objEncappMsg, out nestedMail, ConcatWithSeparator("_Attach_", i.ToString()), sMailOutPutDir, sMailId_emlPath, objMailID, fill_byte_array))
                                 {
-                                    email1.Size = objEncappMsg.Size;
+                                    nestedMail.Size = objEncappMsg.Size;
                                     try
                                     {
-                                        email1.Attachment_ID = new SysMessagingItems.AttachmentID();
-                                        email1.Attachment_ID.m_objItemID = objMailID;
-                                        email1.Attachment_ID.m_objItemID.m_strGenericID = objMailID.m_strMailID;
-                                        email1.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("_Attach_", i.ToString());
+                                        nestedMail.Attachment_ID = new SysMessagingItems.AttachmentID();
+                                        nestedMail.Attachment_ID.m_objItemID = objMailID;
+                                        nestedMail.Attachment_ID.m_objItemID.m_strGenericID = objMailID.m_strMailID;
+                                        nestedMail.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("_Attach_", i.ToString());
                                     }
                                     catch (Exception exb) { }
-                                    email1.EmbededFileName = fileName;
+                                    nestedMail.EmbededFileName = fileName;
 
-                                    attachment = GetAttachmentInfoFromEmbededMail(ref email1);
+                                    attachment = GetAttachmentInfoFromEmbededMail(ref nestedMail);
                                     if (string.IsNullOrEmpty(attachment.FileName))
                                         attachment.Attachment_Path = sMailOutPutDir;
                                     else
                                         attachment.Attachment_Path = sMailOutPutDir + "\\" + fileName;
-                                    attachment.EmbeddedMessage = email1;
+                                    attachment.EmbeddedMessage = nestedMail;
                                     email.Attachments.Add(attachment);
                                     if (eGetAttachment != null)
                                         eGetAttachment(attachment);

@@ -291,7 +291,7 @@ namespace TORTEZA.MessagingHelper
                 //Check for file extention, if user has to read any particular file type.
                 IsReadAttachMentData(null, ref l_bFlag, p_oAttachFilter);
 
-                for (int l_iIndex1 = 0; l_iIndex1 < p_oMailMessage.Attachments.Count; l_iIndex1++)
+                for (int l_iAttachIndex = 0; l_iAttachIndex < p_oMailMessage.Attachments.Count; l_iAttachIndex++)
                 {
                     try
                     {
@@ -302,20 +302,20 @@ namespace TORTEZA.MessagingHelper
                         l_oAttachment.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
                         // The same "attachment_" + index key is used for embedded messages, so IDs
                         // stay tied to the attachment's position in the list.
-                        l_oAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("attachment_", l_iIndex1.ToString());
+                        l_oAttachment.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("attachment_", l_iAttachIndex.ToString());
                         //--------------------------------
                     }
                     catch (Exception p_oEx)
                     {
                     }
 
-                    MailBee.Mime.Attachment l_oMailAttachment = p_oMailMessage.Attachments[l_iIndex1];
+                    MailBee.Mime.Attachment l_oMailAttachment = p_oMailMessage.Attachments[l_iAttachIndex];
                     if (l_oMailAttachment != null)
                     {
                         //Check attachment is Embeded Message or not.                  
                         if (!l_oMailAttachment.IsMessageInside)
                         {
-                            l_oAttachment.AttachmentNo = l_iIndex1;
+                            l_oAttachment.AttachmentNo = l_iAttachIndex;
                             l_oAttachment.FileName = l_oMailAttachment.Filename;
                             l_oAttachment.ContentID = l_oMailAttachment.ContentID;
                             l_oAttachment.FileSize = l_oMailAttachment.Size;
@@ -413,7 +413,7 @@ namespace TORTEZA.MessagingHelper
                                 // Recursion: the embedded message is turned into its own Mail
                                 // item, keyed by this attachment's index under the parent mail ID.
                                 // l_bFlag controls whether its data is read.
-                                if (ConvertMailToItem(l_oEmbMessage, out l_MessageInside, ConcatWithSeparator("attachment_", l_iIndex1.ToString()), p_strFolderPath, p_strAttachmentPath, m_objMail.m_objMailID, l_bFlag))
+                                if (ConvertMailToItem(l_oEmbMessage, out l_MessageInside, ConcatWithSeparator("attachment_", l_iAttachIndex.ToString()), p_strFolderPath, p_strAttachmentPath, m_objMail.m_objMailID, l_bFlag))
                                 {
                                     //--------------------------------For Hashing
                                     try
@@ -425,7 +425,7 @@ namespace TORTEZA.MessagingHelper
                                         // ID.
                                         l_MessageInside.Attachment_ID.m_objItemID = m_objMail.m_objMailID;
                                         l_MessageInside.Attachment_ID.m_objItemID.m_strGenericID = m_objMail.m_objMailID.m_strMailID;
-                                        l_MessageInside.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("attachment_", l_iIndex1.ToString());
+                                        l_MessageInside.Attachment_ID.m_strAttachmentID = ConcatWithSeparator("attachment_", l_iAttachIndex.ToString());
                                     }
                                     catch (Exception p_oEx)
                                     {
@@ -574,8 +574,8 @@ namespace TORTEZA.MessagingHelper
             int l_iMin = 0;
             int l_iSec = 0;
             string l_sTime = "";
-            string[] l_sArrReceiveDate;
-            string[] l_sArrTime = null;
+            string[] l_sArrTime;
+            string[] l_sArrReceiveDate = null;
             string l_sReceiveDate = string.Empty;
             try
             {
@@ -583,27 +583,26 @@ namespace TORTEZA.MessagingHelper
                 // +0000": the text before the first "+" is cut, then its last 24 characters are
                 // kept. Any other layout, or a header with no "+", throws and the method returns
                 // the default DateTime.
-                l_sReceiveDate = p_oMessage.RawHeader.ToString();
+                l_sReceiveDate = p_oMessage.RawHeader;
                 l_sReceiveDate = l_sReceiveDate.Substring(0, l_sReceiveDate.IndexOf("+"));
                 l_sReceiveDate = l_sReceiveDate.Substring(l_sReceiveDate.Length - 24);
 
                 // Split on single spaces, so index 1 is the month, 2 the day, 3 the hh:mm:ss time
                 // and 4 the year. In the example this gives Jan, 05, 10:20:30 and 2015.
-                l_sArrTime = l_sReceiveDate.Split(' ');
+                l_sArrReceiveDate = l_sReceiveDate.Split(' ');
 
-                l_iMonth = ParseMonthNumber(l_sArrTime[1].ToString());
-                l_iDay = Convert.ToInt32(l_sArrTime[2].ToString());
-                l_iYear = Convert.ToInt32(l_sArrTime[4].ToString());
-                l_sTime = l_sArrTime[3].ToString();
-                l_sArrReceiveDate = l_sTime.Split(':');
-                l_iHr = Convert.ToInt32(l_sArrReceiveDate[0]);
-                l_iMin = Convert.ToInt32(l_sArrReceiveDate[1]);
-                l_iSec = Convert.ToInt32(l_sArrReceiveDate[2]);
+                l_iMonth = ParseMonthNumber(l_sArrReceiveDate[1]);
+                l_iDay = Convert.ToInt32(l_sArrReceiveDate[2]);
+                l_iYear = Convert.ToInt32(l_sArrReceiveDate[4]);
+                l_sTime = l_sArrReceiveDate[3];
+                l_sArrTime = l_sTime.Split(':');
+                l_iHr = Convert.ToInt32(l_sArrTime[0]);
+                l_iMin = Convert.ToInt32(l_sArrTime[1]);
+                l_iSec = Convert.ToInt32(l_sArrTime[2]);
                 // A month name ParseMonthNumber does not know yields 0, which makes this
                 // constructor throw, so the method returns DateTime.MinValue rather than a partial
                 // date.
-                DateTime p_dReceiveDate = new DateTime(l_iYear, l_iMonth, l_iDay, l_iHr, l_iMin, l_iSec);
-                l_dReturnDate = p_dReceiveDate;
+                l_dReturnDate = new DateTime(l_iYear, l_iMonth, l_iDay, l_iHr, l_iMin, l_iSec);
             }
             catch (Exception ex)
             {

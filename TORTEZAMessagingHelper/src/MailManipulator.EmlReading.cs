@@ -96,9 +96,9 @@ namespace TORTEZA.MessagingHelper
         public string RemoveInvalidCharsFromFileName(string filename)
         {
             string result = filename;
-            foreach (char char1 in Path.GetInvalidFileNameChars())
+            foreach (char invalidChar in Path.GetInvalidFileNameChars())
             {
-                result = result.Replace(char1, '_');
+                result = result.Replace(invalidChar, '_');
             }
             // Invalid filename characters become '_' and the name is cut to 250 characters, which
             // can drop the extension. A null filename throws here.
@@ -312,12 +312,10 @@ namespace TORTEZA.MessagingHelper
                 string priority = objEmailMessage.GetHeaderField("X-Priority");
                 if (!string.IsNullOrEmpty(priority))
                 {
-                    priority = priority.ToLower();
                     // Only an exact match counts. A value such as "1 (Highest)" does not match
                     // "1", so it falls to the default of 1.
                     priority = priority.ToLower().Replace(":", "");
-                    string xp = priority.ToLower();
-                    switch (xp)
+                    switch (priority)
                     {
                         case "high":
                         case "1":
@@ -749,7 +747,7 @@ namespace TORTEZA.MessagingHelper
                 {
                     objMailMessage = new MailBee.Mime.MailMessage();
                     bool blnMessageLoaded = objMailMessage.LoadMessage(p_strEMLFilePath);
-                    if ((Object)m_objMail != null)
+                    if (m_objMail != null)
                     {
                         m_objMail.m_strEMLFilePath = p_strEMLFilePath;
                     }

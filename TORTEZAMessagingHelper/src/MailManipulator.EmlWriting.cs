@@ -69,18 +69,18 @@ namespace TORTEZA.MessagingHelper
                 string val_emlHDR = "message-id";
                 if (!p_emailItem.m_dictInternetHeaderProps.ContainsKey(val_emlHDR))
                 {
-                    Dictionary<string, ArrayList> dictInternetHeaderProps1 = new Dictionary<string, ArrayList>();
+                    Dictionary<string, ArrayList> dictMessageIdHeader = new Dictionary<string, ArrayList>();
 
-                    ArrayList arrInternetHeaderProps1 = new ArrayList();
+                    ArrayList arrMessageIds = new ArrayList();
                     if (!string.IsNullOrEmpty(p_emailItem.InternetMessageID))
-                        arrInternetHeaderProps1.Add(p_emailItem.InternetMessageID);
+                        arrMessageIds.Add(p_emailItem.InternetMessageID);
                     else
                     {
-                        arrInternetHeaderProps1.Add("");
+                        arrMessageIds.Add("");
                     }
-                    dictInternetHeaderProps1.Add(val_emlHDR, arrInternetHeaderProps1);
-                    addDictValuesToEmlHeader(dictInternetHeaderProps1, ref objEml, false);
-                    p_emailItem.m_dictInternetHeaderProps.Add(val_emlHDR, arrInternetHeaderProps1);
+                    dictMessageIdHeader.Add(val_emlHDR, arrMessageIds);
+                    addDictValuesToEmlHeader(dictMessageIdHeader, ref objEml, false);
+                    p_emailItem.m_dictInternetHeaderProps.Add(val_emlHDR, arrMessageIds);
                 }
 
                 if (p_emailItem.ByteArrHtmlBody != null && p_emailItem.ByteArrHtmlBody.Length > 0)
@@ -89,7 +89,7 @@ namespace TORTEZA.MessagingHelper
                     // the HTML. They are then decoded again below with the encoding that was
                     // finally chosen.
                     var bodyHtml = new System.Text.UTF8Encoding().GetString(p_emailItem.ByteArrHtmlBody);
-                    strCharSet = getCharSet(bodyHtml); ;
+                    strCharSet = getCharSet(bodyHtml);
 
                     System.Text.Encoding objEncoding = null;
                     // An InternetCodepage other than -1 takes precedence over the charset declared
@@ -136,7 +136,6 @@ namespace TORTEZA.MessagingHelper
                     {
                         // The RTF is converted to HTML through a MAPI message. A conversion
                         // failure is ignored, and the plain-text path below still runs.
-                        var objApplicationSettings = new ProgramSettings();
                         var objMapiMessage = new Aspose.Email.Mapi.MapiMessage();
                         objMapiMessage.SetBodyContent(p_emailItem.RTFBody, Aspose.Email.Mapi.BodyContentType.Rtf);
                         p_emailItem.HTMLBody = objMapiMessage.BodyHtml;
@@ -168,7 +167,7 @@ namespace TORTEZA.MessagingHelper
                     string strAttachmentNameOnly = string.Empty;
                     string strExt = string.Empty;
                     string strAttachFilePath = string.Empty;
-                    bool args = false;
+                    bool blnNestedSaved = false;
                     int intNoOfFailed = 0;
                     int intNoOfHidden = 0;
                     int intCount = 0;
@@ -259,7 +258,7 @@ namespace TORTEZA.MessagingHelper
                                     // falls through to the byte-array or path handling below.
                                     if (objFileAttachment.EmbeddedMessage != null && objFileAttachment.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
                                     {
-                                        int intRandom = 1;
+                                        int intCounter = 1;
 
                                         string strTempFolderPath = Path.GetDirectoryName(p_emlFilePath);
                                         if (string.IsNullOrEmpty(strExt))
@@ -279,7 +278,7 @@ namespace TORTEZA.MessagingHelper
                                         // goes between the name and the extension. For example,
                                         // "a.msg" is taken, so "a1.msg" is tried, then "a2.msg".
                                         while (File.Exists(strAttachFilePath))
-                                            strAttachFilePath = strTempFolderPath + @"\" + strAttachmentNameOnly + intRandom++ + strExt;
+                                            strAttachFilePath = strTempFolderPath + @"\" + strAttachmentNameOnly + intCounter++ + strExt;
 
                                         TORTEZA.SysMessagingItems.Mail objChildEmailItem = (TORTEZA.SysMessagingItems.Mail)objFileAttachment.EmbeddedMessage;
                                         // Only an extension of exactly ".msg" produces a .msg
@@ -287,13 +286,13 @@ namespace TORTEZA.MessagingHelper
                                         // .eml file.
                                         if (strExt == ".msg")
                                         {
-                                            args = convertEmailItemToMsg(ref objChildEmailItem, strAttachFilePath, p_tempFolderPath, 1);
+                                            blnNestedSaved = convertEmailItemToMsg(ref objChildEmailItem, strAttachFilePath, p_tempFolderPath, 1);
                                         }
                                         else
                                         {
-                                            args = convertEmailItemToEml(ref objChildEmailItem, strAttachFilePath, p_tempFolderPath, 1);
+                                            blnNestedSaved = convertEmailItemToEml(ref objChildEmailItem, strAttachFilePath, p_tempFolderPath, 1);
                                         }
-                                        if (args)
+                                        if (blnNestedSaved)
                                         {
                                             FileInfo objAttachFinfo = new FileInfo(strAttachFilePath);
                                             // A nested message file over 30000000 bytes is logged
@@ -384,9 +383,9 @@ namespace TORTEZA.MessagingHelper
                                                 m_objLogFile.Error("Attachment.AsArray is NULL and Attachment.Attachment_Path is NOT FOUND for below attachment. THIS MUST NOT HAPPEN.");
                                             }
                                         }
-                                        catch (Exception excep12)
+                                        catch (Exception excep)
                                         {
-                                            m_objLogFile.Error(excep12.Message + " - " + excep12.StackTrace);
+                                            m_objLogFile.Error(excep.Message + " - " + excep.StackTrace);
                                         }
                                     }
                                 }
@@ -465,27 +464,27 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.BCC.Contains(","))
                         {
-                            string[] brr_to = p_emailItem.BCC.ToString().Split(',');
+                            string[] brr_bcc = p_emailItem.BCC.Split(',');
 
-                            foreach (string s_to in brr_to)
+                            foreach (string s_bcc in brr_bcc)
                             {
-                                if (!String.IsNullOrEmpty(s_to))
+                                if (!String.IsNullOrEmpty(s_bcc))
                                 {
-                                    string st_to = s_to.Replace(":", "") + ":";
-                                    objEml.AddBcc(st_to, st_to);
+                                    string st_bcc = s_bcc.Replace(":", "") + ":";
+                                    objEml.AddBcc(st_bcc, st_bcc);
                                 }
                             }
                         }
                         else if (p_emailItem.BCC.Contains(":"))
                         {
-                            string[] brr_to = p_emailItem.BCC.ToString().Split(';');
+                            string[] brr_bcc = p_emailItem.BCC.Split(';');
 
-                            foreach (string s_to in brr_to)
+                            foreach (string s_bcc in brr_bcc)
                             {
-                                if (!String.IsNullOrEmpty(s_to))
+                                if (!String.IsNullOrEmpty(s_bcc))
                                 {
-                                    string st_to = s_to.Replace(":", "") + ":";
-                                    objEml.AddBcc(st_to, st_to);
+                                    string st_bcc = s_bcc.Replace(":", "") + ":";
+                                    objEml.AddBcc(st_bcc, st_bcc);
                                 }
                             }
                         }
@@ -507,7 +506,7 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.CC.Contains(","))
                         {
-                            string[] brr_cc = p_emailItem.CC.ToString().Split(',');
+                            string[] brr_cc = p_emailItem.CC.Split(',');
 
                             foreach (string s_cc in brr_cc)
                             {
@@ -520,7 +519,7 @@ namespace TORTEZA.MessagingHelper
                         }
                         else if (p_emailItem.CC.Contains(":"))
                         {
-                            string[] brr_cc = p_emailItem.CC.ToString().Split(';');
+                            string[] brr_cc = p_emailItem.CC.Split(';');
 
                             foreach (string s_cc in brr_cc)
                             {
@@ -548,7 +547,7 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.To.Contains(","))
                         {
-                            string[] brr_to = p_emailItem.To.ToString().Split(',');
+                            string[] brr_to = p_emailItem.To.Split(',');
 
                             foreach (string s_to in brr_to)
                             {
@@ -561,7 +560,7 @@ namespace TORTEZA.MessagingHelper
                         }
                         else if (p_emailItem.To.Contains(":"))
                         {
-                            string[] brr_to = p_emailItem.To.ToString().Split(';');
+                            string[] brr_to = p_emailItem.To.Split(';');
 
                             foreach (string s_to in brr_to)
                             {

@@ -43,7 +43,7 @@ namespace TORTEZA.MessagingHelper
             // p_msgFilePath, not into p_tempFolderPath. isRecursive is nonzero only for nested
             // calls made for embedded messages. p_emailItem is changed: its header dictionary may
             // be created and may gain the original-message-id entry.
-            Boolean _m_Status = false;
+            Boolean blnStatus = false;
             String m_HtmlBody = null;
             String m_charSet = String.Empty;
             MailMessage m_MessageToConvert = null;
@@ -173,7 +173,7 @@ namespace TORTEZA.MessagingHelper
                 #region Attachments
                 try
                 {
-                    if (((GenericMessageItem)p_emailItem).Attachments != null && ((GenericMessageItem)p_emailItem).Attachments.Count > 0)
+                    if (p_emailItem.Attachments != null && p_emailItem.Attachments.Count > 0)
                     {
                         String m_fileName = String.Empty;
                         String m_Filename = String.Empty;
@@ -181,7 +181,7 @@ namespace TORTEZA.MessagingHelper
                         String m_saveToPath = String.Empty;
                         String m_strFilePath = String.Empty;
 
-                        foreach (TORTEZA.SysMessagingItems.Attachment currAttach in ((GenericMessageItem)p_emailItem).Attachments)
+                        foreach (TORTEZA.SysMessagingItems.Attachment currAttach in p_emailItem.Attachments)
                         {
                             if (currAttach != null)
                             {
@@ -207,8 +207,8 @@ namespace TORTEZA.MessagingHelper
 
                                         // A GUID-based name is built from the first extension
                                         // found, in this order: Extension, then the FileName
-                                        // extension, then the DisplayName extension. The block at
-                                        // 186 can only add the DisplayName case, because the
+                                        // extension, then the DisplayName extension. The second
+                                        // block can only add the DisplayName case, because the
                                         // Extension and FileName checks already ran. Example:
                                         // FileName "q.pdf" with no Extension gives "<guid>.pdf",
                                         // and m_Filename becomes "<guid>". With no extension
@@ -273,7 +273,7 @@ namespace TORTEZA.MessagingHelper
                                         // full type name as text, so only an exact Mail instance
                                         // is converted here. Any other embedded object goes to the
                                         // raw-bytes branch below.
-                                        if (currAttach.EmbeddedMessage != null && (((Object)currAttach.EmbeddedMessage).GetType()).ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
+                                        if (currAttach.EmbeddedMessage != null && currAttach.EmbeddedMessage.GetType().ToString().ToLower().Equals("torteza.sysmessagingitems.mail"))
                                         {
                                             int _count = 1;
                                             String directoryPath = Path.GetDirectoryName(p_msgFilePath);
@@ -1094,7 +1094,7 @@ namespace TORTEZA.MessagingHelper
                         //To delete the attachment in case of embedded message
                         if (isRecursive != 0)
                             attachmentFiles.Add(p_msgFilePath);
-                        _m_Status = true;
+                        blnStatus = true;
                     }
                     catch (Exception _objException)
                     {
@@ -1102,7 +1102,7 @@ namespace TORTEZA.MessagingHelper
                     }
                 }
                 else
-                    _m_Status = false;
+                    blnStatus = false;
 
                 // Only the last attachment object created is disposed here. Earlier ones are only
                 // referenced from the message's attachment list.
@@ -1151,7 +1151,7 @@ namespace TORTEZA.MessagingHelper
                     }
                 }
             }
-            return _m_Status;
+            return blnStatus;
         }
         #endregion
     }

@@ -253,8 +253,6 @@ namespace TORTEZA.MessagingHelper
             ArrayList stdHeaders = new ArrayList() { StringResources.StringTable.zoHUa5g7M7(7950), StringResources.StringTable.zoHUa5g7M7(7958), StringResources.StringTable.zoHUa5g7M7(7970), StringResources.StringTable.zoHUa5g7M7(7978), StringResources.StringTable.zoHUa5g7M7(7996) };
             try
             {
-                string s = f_createMSG.Headers.ToString();
-
                 if (p_dictInternetHeadProps != null && p_dictInternetHeadProps.Count > 0)
                 {
                     foreach (KeyValuePair<string, ArrayList> Header in p_dictInternetHeadProps)
@@ -278,8 +276,8 @@ namespace TORTEZA.MessagingHelper
                                 try
                                 {
                                     // These keys are skipped after the first value is known to be
-                                    // non-empty. Because continue skips line 281, they do not
-                                    // count as added.
+                                    // non-empty. Because continue skips setting bAddedHeaders
+                                    // below, they do not count as added.
                                     if (Header.Key.ToLower() == StringResources.StringTable.zoHUa5g7M7(8034) ||
                                         Header.Key.ToLower() == StringResources.StringTable.zoHUa5g7M7(8042) ||
                                         Header.Key.ToLower() == StringResources.StringTable.zoHUa5g7M7(8050))

@@ -191,14 +191,14 @@ namespace TORTEZA.MessagingHelper
         public string GetMD5ValueOfGivenObject(object pObj, List<string> pMd5HashPropertiesList)
         {
             string strGetMD5ValueOfGivenObject = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
 
                 // The caller supplies the property list, so this ignores HashPropertiesList.
                 // Returns an empty string if hashing throws.
-                strGetMD5ValueOfGivenObject = objMD5Hasher.GetObjectPropertyHash(pObj, pMd5HashPropertiesList, enum_hash.MD5);
+                strGetMD5ValueOfGivenObject = objHashCalculator.GetObjectPropertyHash(pObj, pMd5HashPropertiesList, enum_hash.MD5);
             }//end of try block
             catch (Exception exception)
             {
@@ -349,17 +349,13 @@ namespace TORTEZA.MessagingHelper
                 NonHTML = NonHTML.Replace("&nbsp;", " ");
                 //Run the Gauntlet!
                 string badChars = "|||";
-                string temp = "";
                 // The first pass turns every "|||" marker into a space; the pattern then lengthens
                 // by one on each pass and finds nothing more, so a "|" or "||" of the text itself
-                // stays. The bound is the string length at the time of each check; "temp" is built
-                // but never read.
+                // stays. The bound is the string length at the time of each check.
                 for (int i = 0; i < NonHTML.Length; i++)
                 {
                     NonHTML = NonHTML.Replace(badChars, " ");
-                    temp = temp.Replace("|", " ");
                     badChars = badChars + "|";
-                    temp = temp + "|";
                 }
                 return NonHTML;
             }
@@ -375,14 +371,14 @@ namespace TORTEZA.MessagingHelper
         public string getHash(string pPath, enum_hash pHash)
         {
             string strOutput = null;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
 
                 // Returns null, not an empty string, when hashing throws, unlike the object and
                 // mail hash methods.
-                strOutput = objMD5Hasher.GetFileHashString(pPath, pHash);
+                strOutput = objHashCalculator.GetFileHashString(pPath, pHash);
             }
             catch (System.Exception exception)
             {
@@ -397,13 +393,13 @@ namespace TORTEZA.MessagingHelper
         public Dictionary<enum_hash, string> GetAllHashOfGivenFile(string pFileName)
         {
             Dictionary<enum_hash, string> dictionary = null;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
 
                 // Returns null on failure, so callers must check before indexing the dictionary.
-                dictionary = objMD5Hasher.ComputeAllFileHashes(pFileName);
+                dictionary = objHashCalculator.ComputeAllFileHashes(pFileName);
             }
             catch (System.Exception exception)
             {
@@ -423,15 +419,15 @@ namespace TORTEZA.MessagingHelper
         {
             string strGetSHA1ValueOfGivenObject = string.Empty;
 
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
 
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
 
                 // Same as the MD5 object path but with SHA1. On any exception this returns an
                 // empty string, not null.
-                strGetSHA1ValueOfGivenObject = objMD5Hasher.GetObjectPropertyHash(pObj, psha1HashPropertiesList, enum_hash.SHA1);
+                strGetSHA1ValueOfGivenObject = objHashCalculator.GetObjectPropertyHash(pObj, psha1HashPropertiesList, enum_hash.SHA1);
             }//end of try block
             catch (Exception exception)
             {
@@ -450,19 +446,19 @@ namespace TORTEZA.MessagingHelper
             string MethodName = "GenerateMailItemHash()";
 
             string strGetSHA1Value = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
 
             try
             {
 
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
                 // A null or empty property list switches to the hashing path that uses no property
                 // list, so the same mail can produce different hashes depending on which
                 // constructor was used.
                 if (HashPropertiesList != null && HashPropertiesList.Count > 0)
-                    strGetSHA1Value = objMD5Hasher.GetMailSHA1HashByProperties(p_objMail, HashPropertiesList);
+                    strGetSHA1Value = objHashCalculator.GetMailSHA1HashByProperties(p_objMail, HashPropertiesList);
                 else
-                strGetSHA1Value = objMD5Hasher.GetMailMd5Sha1HashCode(p_objMail);
+                strGetSHA1Value = objHashCalculator.GetMailMd5Sha1HashCode(p_objMail);
 
             }//end of try block
             catch (Exception exception)
@@ -483,17 +479,17 @@ namespace TORTEZA.MessagingHelper
             string MethodName = "GetMD5HashCode()";
 
             string strGetMD5Value = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
 
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
                 // The same fallback rule as the SHA1 path applies: with no configured properties,
                 // the mail is hashed by the method that takes no property list.
                 if (HashPropertiesList != null && HashPropertiesList.Count > 0)
-                    strGetMD5Value = objMD5Hasher.getMailHashCode(p_objMail, HashPropertiesList);
+                    strGetMD5Value = objHashCalculator.getMailHashCode(p_objMail, HashPropertiesList);
                 else
-                strGetMD5Value = objMD5Hasher.getMailHashCode(p_objMail);
+                strGetMD5Value = objHashCalculator.getMailHashCode(p_objMail);
 
             }//end of try block
             catch (Exception exception)
@@ -515,17 +511,17 @@ namespace TORTEZA.MessagingHelper
             string MethodName = "GenerateAppointmentHash()";
 
             string strGetMD5Value = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
 
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
                 // With no properties configured, the appointment hash falls back to the overload
                 // that takes no property list.
                 if (HashPropertiesList!=null && HashPropertiesList.Count>0)
-                    strGetMD5Value = objMD5Hasher.GetAppointmentMD5HashByProperties(p_objAppointmentItem, HashPropertiesList);
+                    strGetMD5Value = objHashCalculator.GetAppointmentMD5HashByProperties(p_objAppointmentItem, HashPropertiesList);
                 else
-                strGetMD5Value = objMD5Hasher.GetAppointmentHashCode(p_objAppointmentItem);
+                strGetMD5Value = objHashCalculator.GetAppointmentHashCode(p_objAppointmentItem);
 
             }//end of try block
             catch (Exception exception)
@@ -547,14 +543,14 @@ namespace TORTEZA.MessagingHelper
             string MethodName = "GenerateAppointmentHash()";
 
             string strGetSHA1Value = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
                 if (HashPropertiesList != null && HashPropertiesList.Count > 0)
-                    strGetSHA1Value = objMD5Hasher.GetAppointmentSHA1HashByProperties(p_objAppointmentItem, HashPropertiesList);
+                    strGetSHA1Value = objHashCalculator.GetAppointmentSHA1HashByProperties(p_objAppointmentItem, HashPropertiesList);
                 else
-                strGetSHA1Value = objMD5Hasher.GetAppointmentSHA1HashCode(p_objAppointmentItem);
+                strGetSHA1Value = objHashCalculator.GetAppointmentSHA1HashCode(p_objAppointmentItem);
 
             }//end of try block
             catch (Exception exception)
@@ -574,16 +570,16 @@ namespace TORTEZA.MessagingHelper
             string MethodName = "GenerateMailItemHash()";
 
             string strGetSHA1Value = string.Empty;
-            MailHashCalculator objMD5Hasher = null;
+            MailHashCalculator objHashCalculator = null;
             try
             {
-                objMD5Hasher = new MailHashCalculator();
+                objHashCalculator = new MailHashCalculator();
                 // Both branches call GetDocumentSHA1HashCode; the property list is passed only
                 // when it is non-empty.
                 if (HashPropertiesList != null && HashPropertiesList.Count > 0)
-                    strGetSHA1Value = objMD5Hasher.GetDocumentSHA1HashCode(p_objMetaDataProperties, HashPropertiesList);
+                    strGetSHA1Value = objHashCalculator.GetDocumentSHA1HashCode(p_objMetaDataProperties, HashPropertiesList);
                 else
-                strGetSHA1Value = objMD5Hasher.GetDocumentSHA1HashCode(p_objMetaDataProperties);
+                strGetSHA1Value = objHashCalculator.GetDocumentSHA1HashCode(p_objMetaDataProperties);
 
             }//end of try block
             catch (Exception exception)
