@@ -320,18 +320,18 @@ namespace TORTEZA.MessagingHelper
                         case "high":
                         case "1":
                         case "urgent":
-                            m_objMail.Importance = 2;
+                            m_objMail.Importance = EImportance.High;
                             break;
                         case "low":
                         case "5":
-                            m_objMail.Importance = 0;
+                            m_objMail.Importance = EImportance.Low;
                             break;
                         case "normal":
                         case "3":
-                            m_objMail.Importance = 1;
+                            m_objMail.Importance = EImportance.Normal;
                             break;
                         default:
-                            m_objMail.Importance = 1;
+                            m_objMail.Importance = EImportance.Normal;
                             break;
                     }
                 }

@@ -87,10 +87,10 @@ namespace TORTEZA.MessagingHelper
                         oMessage = MapiMessage.FromFile(strGuidFilePath);
                         File.Delete(strGuidFilePath);
                     }
-                    catch (Exception na3)
+                    catch (Exception ex)
                     {
                         // A failed copy or load is only logged here, and oMessage stays null.
-                        this.m_objLogFile.Error(na3.Message + ":" + na3.StackTrace);
+                        this.m_objLogFile.Error(ex.Message + ":" + ex.StackTrace);
                     }
                 }
                 else
@@ -106,9 +106,9 @@ namespace TORTEZA.MessagingHelper
 
                 returnValue = oMessage != null;
             }
-            catch (Exception na3)
+            catch (Exception ex)
             {
-                this.m_objLogFile.Error(na3.Message + ":" + na3.StackTrace);
+                this.m_objLogFile.Error(ex.Message + ":" + ex.StackTrace);
             }
 
             return returnValue;
@@ -143,9 +143,9 @@ namespace TORTEZA.MessagingHelper
                     pMail.Subject = oMessage.Subject;
                     pMail.ConversationTopic = oMessage.ConversationTopic;
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
-                    this.m_objLogFile.Error("Subject,Topic :" + naE.Message + ":" + naE.StackTrace);
+                    this.m_objLogFile.Error("Subject,Topic :" + ex.Message + ":" + ex.StackTrace);
                 }
 
                 //Date
@@ -171,9 +171,9 @@ namespace TORTEZA.MessagingHelper
                         pMail.SentOn = oMessage.DeliveryTime.ToLocalTime();
                     }
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
-                    this.m_objLogFile.Error("Date :" + naE.Message + ":" + naE.StackTrace);
+                    this.m_objLogFile.Error("Date :" + ex.Message + ":" + ex.StackTrace);
                 }
 
                 //Message
@@ -197,9 +197,9 @@ namespace TORTEZA.MessagingHelper
                         pMail.RTFBody = oMessage.BodyRtf;
                     }
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
-                    this.m_objLogFile.Error("Message :" + naE.Message + ":" + naE.StackTrace);
+                    this.m_objLogFile.Error("Message :" + ex.Message + ":" + ex.StackTrace);
                 }
 
                 //Recipients
@@ -209,9 +209,9 @@ namespace TORTEZA.MessagingHelper
                     pMail.CC = oMessage.DisplayCc;
                     pMail.BCC = oMessage.DisplayBcc;
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
-                    this.m_objLogFile.Error("Recipients :" + naE.Message + ":" + naE.StackTrace);
+                    this.m_objLogFile.Error("Recipients :" + ex.Message + ":" + ex.StackTrace);
                 }
 
                 //Sender
@@ -221,9 +221,9 @@ namespace TORTEZA.MessagingHelper
                     pMail.SenderName = oMessage.SenderName;
                     pMail.SenderEmailType = oMessage.SenderAddressType;
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
-                    this.m_objLogFile.Error("Sender :" + naE.Message + ":" + naE.StackTrace);
+                    this.m_objLogFile.Error("Sender :" + ex.Message + ":" + ex.StackTrace);
                 }
 
                 // Attach
@@ -257,9 +257,9 @@ namespace TORTEZA.MessagingHelper
 
                                 if (!string.IsNullOrEmpty(oattach.DisplayName)) objAttachment.DisplayName = oattach.DisplayName;
                             }
-                            catch (Exception naE)
+                            catch (Exception ex)
                             {
-                                this.m_objLogFile.Error("File Name :" + naE.Message + ":" + naE.StackTrace);
+                                this.m_objLogFile.Error("File Name :" + ex.Message + ":" + ex.StackTrace);
                             }
 
                             //Attachment Extension
@@ -274,9 +274,9 @@ namespace TORTEZA.MessagingHelper
                                 }
                                 else objAttachment.Extension = oattach.Extension;
                             }
-                            catch (Exception naE)
+                            catch (Exception ex)
                             {
-                                this.m_objLogFile.Error("File Extension:" + naE.Message + ":" + naE.StackTrace);
+                                this.m_objLogFile.Error("File Extension:" + ex.Message + ":" + ex.StackTrace);
                             }
 
                             // Attachments with a .eml or .msg extension are treated as nested
@@ -361,20 +361,20 @@ namespace TORTEZA.MessagingHelper
                                                     ref objEmbeddedMSG);
                                                 objAttachment.EmbeddedMessage = objEmbeddedMSG;
                                             }
-                                            catch (Exception naE)
+                                            catch (Exception ex)
                                             {
                                                 // A failure here only leaves EmbeddedMessage unset.
                                                 // The attachment itself is still added to the list.
                                                 this.m_objLogFile.Error(
-                                                    "Embedd OBJ :" + naE.Message + ":" + naE.StackTrace);
+                                                    "Embedd OBJ :" + ex.Message + ":" + ex.StackTrace);
                                             }
                                         }
                                     }
                                 }
-                                catch (Exception naE)
+                                catch (Exception ex)
                                 {
                                     this.m_objLogFile.Error(
-                                        "Embedded Object :" + naE.Message + ":" + naE.StackTrace);
+                                        "Embedded Object :" + ex.Message + ":" + ex.StackTrace);
                                 }
                             }
                             else
@@ -419,11 +419,11 @@ namespace TORTEZA.MessagingHelper
                             if (File.Exists(objAttachment.Attachment_Path))
                                 File.Delete(objAttachment.Attachment_Path);
                         }
-                        catch (Exception naE)
+                        catch (Exception ex)
                         {
                             // A failure on one attachment is logged and the loop moves on, so the
                             // remaining attachments are still read.
-                            this.m_objLogFile.Error("Loop :" + naE.Message + ":" + naE.StackTrace);
+                            this.m_objLogFile.Error("Loop :" + ex.Message + ":" + ex.StackTrace);
                         }
                     }
                 }
@@ -442,15 +442,15 @@ namespace TORTEZA.MessagingHelper
                         pMail.InternetMessageID = Convert.ToString(oMessage.Headers["Message-ID"]);
                     }
                 }
-                catch (Exception naE)
+                catch (Exception ex)
                 {
                     this.m_objLogFile.Error( 
-                        "Internet Message ID\\Message class\\Transport Message Headers :" + naE.Message + ":" + naE.StackTrace);
+                        "Internet Message ID\\Message class\\Transport Message Headers :" + ex.Message + ":" + ex.StackTrace);
                 }
             }
-            catch (Exception naE)
+            catch (Exception ex)
             {
-                this.m_objLogFile.Error("Message Info :" + naE.Message + ":" + naE.StackTrace);
+                this.m_objLogFile.Error("Message Info :" + ex.Message + ":" + ex.StackTrace);
             }
         }
 

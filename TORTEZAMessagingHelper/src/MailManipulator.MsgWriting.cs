@@ -659,11 +659,11 @@ namespace TORTEZA.MessagingHelper
                             // failure drops the whole Bcc field and is logged at Debug level only.
                             if (p_emailItem.BCC.Contains("@") && !(p_emailItem.BCC.Contains(":")))
                             {
-                                m_MessageToConvert.Bcc.Add(new MailAddress(p_emailItem.BCC.ToString()));
+                                m_MessageToConvert.Bcc.Add(new MailAddress(p_emailItem.BCC));
                             }
                             else
                             {
-                                m_MessageToConvert.Bcc.Add(new MailAddress(p_emailItem.BCC.ToString(), true));
+                                m_MessageToConvert.Bcc.Add(new MailAddress(p_emailItem.BCC, true));
                             }
                         }
                         // The CC and To regions below follow the same splitting and parsing rules
@@ -737,11 +737,11 @@ namespace TORTEZA.MessagingHelper
                         {
                             if (p_emailItem.CC.Contains("@") && !(p_emailItem.CC.Contains(":")))
                             {
-                                m_MessageToConvert.CC.Add(new MailAddress(p_emailItem.CC.ToString()));
+                                m_MessageToConvert.CC.Add(new MailAddress(p_emailItem.CC));
                             }
                             else
                             {
-                                m_MessageToConvert.CC.Add(new MailAddress(p_emailItem.CC.ToString(), true));
+                                m_MessageToConvert.CC.Add(new MailAddress(p_emailItem.CC, true));
 
                             }
                         }
@@ -761,16 +761,16 @@ namespace TORTEZA.MessagingHelper
                     {
                         if (p_emailItem.To.Contains(";") || p_emailItem.To.Contains(","))
                         {
-                            string[] CcRecipients = null;
+                            string[] ToRecipients = null;
                             List<string> arrStr = new List<string>();
                             if (p_emailItem.To.Contains(";"))
-                                CcRecipients = p_emailItem.To.Trim().Split(';');
+                                ToRecipients = p_emailItem.To.Trim().Split(';');
                             else if (p_emailItem.To.Contains(","))
-                                CcRecipients = p_emailItem.To.Trim().Split(',');
+                                ToRecipients = p_emailItem.To.Trim().Split(',');
 
-                            if (CcRecipients != null && CcRecipients.Length > 0)
+                            if (ToRecipients != null && ToRecipients.Length > 0)
                             {
-                                foreach (String recp in CcRecipients)
+                                foreach (String recp in ToRecipients)
                                 {
                                     if (!String.IsNullOrEmpty(recp.Trim()))
                                     {
@@ -811,11 +811,11 @@ namespace TORTEZA.MessagingHelper
                         {
                             if (p_emailItem.To.Contains("@") && !(p_emailItem.To.Contains(":")))
                             {
-                                m_MessageToConvert.To.Add(new MailAddress(p_emailItem.To.ToString()));
+                                m_MessageToConvert.To.Add(new MailAddress(p_emailItem.To));
                             }
                             else
                             {
-                                m_MessageToConvert.To.Add(new MailAddress(p_emailItem.To.ToString(), true));
+                                m_MessageToConvert.To.Add(new MailAddress(p_emailItem.To, true));
 
                             }
                         }
@@ -900,13 +900,13 @@ namespace TORTEZA.MessagingHelper
                     // the default priority.
                     switch (p_emailItem.Importance)
                     {
-                        case 0:
+                        case EImportance.Low:
                             m_MessageToConvert.Priority = MailPriority.Low;
                             break;
-                        case 1:
+                        case EImportance.Normal:
                             m_MessageToConvert.Priority = MailPriority.Normal;
                             break;
-                        case 2:
+                        case EImportance.High:
                             m_MessageToConvert.Priority = MailPriority.High;
                             break;
                     }

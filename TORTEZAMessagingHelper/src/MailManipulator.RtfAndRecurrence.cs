@@ -39,8 +39,8 @@ namespace TORTEZA.MessagingHelper
                 foreach (Match imgTag in Matches)
                 {
                     objRegEx = new Regex(imgFilter, options);
-                    MatchCollection Matches1 = objRegEx.Matches(imgTag.Value);
-                    foreach (Match imgSrc in Matches1)
+                    MatchCollection srcMatches = objRegEx.Matches(imgTag.Value);
+                    foreach (Match imgSrc in srcMatches)
                     {
                         imageSource = string.Empty;
                         try
@@ -139,7 +139,7 @@ namespace TORTEZA.MessagingHelper
         /// logged.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Itenso.Rtf.IRtfGroup ParseRtf(string rfdText)
+        private Itenso.Rtf.IRtfGroup ParseRtf(string rtfText)
         {
             Itenso.Rtf.IRtfGroup rootGroup;
             Itenso.Rtf.Parser.RtfParserListenerFileLogger fileLogger = null;
@@ -165,7 +165,7 @@ namespace TORTEZA.MessagingHelper
                     // enabled. The structure builder always receives the events.
                     parser.AddParserListener(fileLogger);
                 }
-                parser.Parse(new Itenso.Rtf.Support.RtfSource(rfdText));
+                parser.Parse(new Itenso.Rtf.Support.RtfSource(rtfText));
                 rootGroup = structureBuilder.StructureRoot;
             }
             catch (Exception ex)
@@ -182,7 +182,7 @@ namespace TORTEZA.MessagingHelper
         /// are swallowed, and doc keeps whatever was assigned.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private Itenso.Rtf.IRtfDocument InterpretRtfAndConvertImages(Itenso.Rtf.IRtfGroup rootGroup, Itenso.Rtf.Converter.Image.IRtfVisualImageAdapter IMG_ADAPTER)
+        private Itenso.Rtf.IRtfDocument InterpretRtfAndConvertImages(Itenso.Rtf.IRtfGroup rootGroup, Itenso.Rtf.Converter.Image.IRtfVisualImageAdapter imageAdapter)
         {
             Itenso.Rtf.IRtfDocument doc = null;
 
@@ -195,7 +195,7 @@ namespace TORTEZA.MessagingHelper
                 if (settings.SaveImage)
                 {
                     Itenso.Rtf.Converter.Image.RtfImageConvertSettings rtfImageConversionSettings;
-                    rtfImageConversionSettings = new Itenso.Rtf.Converter.Image.RtfImageConvertSettings(IMG_ADAPTER);
+                    rtfImageConversionSettings = new Itenso.Rtf.Converter.Image.RtfImageConvertSettings(imageAdapter);
                     rtfImageConversionSettings.ImagesPath = settings.DestinationDirectory;
                     rtfImageConversionSettings.BackgroundColor = settings.ImageBackgroundColor;
                     if (settings.ExtendedImageScale)
@@ -361,7 +361,7 @@ namespace TORTEZA.MessagingHelper
                     else if (recurrenceType.ToLower().Equals("weekly"))
                     {
                         objWeekly = objRecurrence.WeeklyRecurrence;
-                        int interval1 = objWeekly.Interval;
+                        int interval = objWeekly.Interval;
                         string weekDays = objWeekly.WeekDays;
                         // WeekDays is passed by ref, so the normalized form of the day list is
                         // what appears in the text.
@@ -369,16 +369,16 @@ namespace TORTEZA.MessagingHelper
                         //Recurring forever
                         if (objWeekly.NoEndDate == true)
                         {
-                            if (interval1 > 1)
-                                recurrenceString = "Every " + interval1.ToString() + " week(s) on " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + "; " + timeString;
+                            if (interval > 1)
+                                recurrenceString = "Every " + interval.ToString() + " week(s) on " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + "; " + timeString;
                             else
                                 recurrenceString = "Every " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + "; " + timeString;
                         }
                         else
                         {//recurrence ends
                             objEndDateTime = objRecurrence.RecurrenceEndDate;
-                            if (interval1 > 1)
-                                recurrenceString = "Every " + interval1.ToString() + " week(s) on " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
+                            if (interval > 1)
+                                recurrenceString = "Every " + interval.ToString() + " week(s) on " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                             else
                                 recurrenceString = "Every " + weekDays + "; Start: " + objStartDateTime.ToShortDateString() + " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                         }
@@ -387,15 +387,15 @@ namespace TORTEZA.MessagingHelper
                     {
                         objMonthly = objRecurrence.MonthlyRecurrence;
                         RecSubType RecSubType = objMonthly.RecSubType;
-                        int interval1 = objMonthly.Interval;
+                        int interval = objMonthly.Interval;
                         if (objMonthly.NoEndDate == true)
                         {
                             //Recurring forever
                             if (RecSubType == RecSubType.Specific_Date)
                             {
-                                if (interval1 > 1)
+                                if (interval > 1)
                                 {
-                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every " + interval1.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString() + "; " + timeString;
+                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every " + interval.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString() + "; " + timeString;
                                 }
                                 else
                                     recurrenceString = "Day " + objMonthly.DayOfMonth + " of every month Start: " + objStartDateTime.ToShortDateString() + "; " + timeString;
@@ -409,17 +409,17 @@ namespace TORTEZA.MessagingHelper
                                 {
                                     objMonthly.RepeatforUnit = GetMailTypeCode(objMonthly.Week);
                                 }
-                                if (interval1 > 1)
+                                if (interval > 1)
                                 {
-                                    string weekDay1 = "";
-                                    weekDay1 = ResolveMailTypes(objMonthly.Week_Day);
-                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay1 + " of every " + interval1.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString() + "; " + timeString;
+                                    string weekDay = "";
+                                    weekDay = ResolveMailTypes(objMonthly.Week_Day);
+                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every " + interval.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString() + "; " + timeString;
                                 }
                                 else
                                 {
-                                    string weekDay1 = "";
-                                    weekDay1 = ResolveMailTypes(objMonthly.Week_Day);
-                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay1 + " of every month from " + objStartDateTime.ToShortDateString() + "; " + timeString;
+                                    string weekDay = "";
+                                    weekDay = ResolveMailTypes(objMonthly.Week_Day);
+                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every month from " + objStartDateTime.ToShortDateString() + "; " + timeString;
                                 }
                             }
                         }
@@ -428,8 +428,8 @@ namespace TORTEZA.MessagingHelper
                             objEndDateTime = objRecurrence.RecurrenceEndDate;
                             if (RecSubType == RecSubType.Specific_Date)
                             {
-                                if (interval1 > 1)
-                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every " + interval1.ToString() + " month(s)" + " effective " + objStartDateTime.ToShortDateString() +
+                                if (interval > 1)
+                                    recurrenceString = "Day " + objMonthly.DayOfMonth + " of every " + interval.ToString() + " month(s)" + " effective " + objStartDateTime.ToShortDateString() +
                                         " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 else
                                     recurrenceString = "Day " + objMonthly.DayOfMonth + " of every month" + " effective " + objStartDateTime.ToShortDateString() +
@@ -441,11 +441,11 @@ namespace TORTEZA.MessagingHelper
                                 {
                                     objMonthly.RepeatforUnit = GetMailTypeCode(objMonthly.Week);
                                 }
-                                if (interval1 > 1)
+                                if (interval > 1)
                                 {
                                     string weekDay = "";
                                     weekDay = ResolveMailTypes(objMonthly.Week_Day);
-                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every " + interval1.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString()
+                                    recurrenceString = "The " + objMonthly.RepeatforUnit + " " + weekDay + " of every " + interval.ToString() + " month(s) effective " + objStartDateTime.ToShortDateString()
                                         + " valid until " + objEndDateTime.ToShortDateString() + "; " + timeString;
                                 }
                                 else
@@ -461,7 +461,7 @@ namespace TORTEZA.MessagingHelper
                     else if (recurrenceType.ToLower().Equals("yearly"))
                     {
                         objYearly = objRecurrence.YearlyRecurrence;
-                        int interval1 = objYearly.Interval;
+                        int interval = objYearly.Interval;
                         RecSubType RecSubType = objYearly.RecSubType;
                         if (objYearly.NoEndDate == true)
                         {
