@@ -104,13 +104,13 @@ namespace TORTEZA.MessagingHelper
         {
             try
             {
-                System.IO.FileInfo FilleProperties = new System.IO.FileInfo(FpPath);
+                System.IO.FileInfo FileProperties = new System.IO.FileInfo(FpPath);
                 metaInfo.AttchmentType = FileType.Other;
-                metaInfo.FileName = FilleProperties.Name;
-                metaInfo.Extension = FilleProperties.Extension;
-                metaInfo.Size = FilleProperties.Length;
-                metaInfo.IsReadOnly = FilleProperties.IsReadOnly;
-                metaInfo.Attributes = FilleProperties.Attributes;
+                metaInfo.FileName = FileProperties.Name;
+                metaInfo.Extension = FileProperties.Extension;
+                metaInfo.Size = FileProperties.Length;
+                metaInfo.IsReadOnly = FileProperties.IsReadOnly;
+                metaInfo.Attributes = FileProperties.Attributes;
                 metaInfo.IsHidden = (File.GetAttributes(FpPath) & FileAttributes.Hidden) == FileAttributes.Hidden;
                 ShellFileInfoNative.ShellFileInfo fileattributes = new ShellFileInfoNative.ShellFileInfo();
                 uint pinfo = 128u;
@@ -267,7 +267,6 @@ namespace TORTEZA.MessagingHelper
                     metaInfo.BitDepth = Image.GetPixelFormatSize(img.PixelFormat);
                     metaInfo.Height = img.Height;
                     metaInfo.Width = img.Width;
-                    metaInfo.BitDepth = Image.GetPixelFormatSize(img.PixelFormat);
                     metaInfo.HorizontalResolution = img.HorizontalResolution;
                     metaInfo.VerticalResolution = img.VerticalResolution;
                     // The product of the two DPI values, for example 96 × 96 = 9216, not a pixel
@@ -371,23 +370,20 @@ namespace TORTEZA.MessagingHelper
             int min    = Convert.ToInt32(strDateTimeParts[4]);
             int sec    = Convert.ToInt32(strDateTimeParts[5]);
 
-            DateTime dtConvertedDateTimeTime = new DateTime(year, month, date,
+            return new DateTime(year, month, date,
                 hours, min, sec);
-            
-            return dtConvertedDateTimeTime;
         }
 
         /// <summary>
-        /// Opens the file through DSOFile and fills one property for each name in prpoList. COM
+        /// Opens the file through DSOFile and fills one property for each name in propertyList. COM
         /// references are released in finally, whether or not Open or the loop throws.
         /// </summary>
-        private void GetOfficeMetaProperties(ArrayList prpoList,string strFilePath, ref OfficeMetaData Pd_Office)
+        private void GetOfficeMetaProperties(ArrayList propertyList,string strFilePath, ref OfficeMetaData Pd_Office)
         {
 
             DSOFile.OleDocumentPropertiesClass doc = null;
             DSOFile.SummaryProperties officeProperties = null;
             string fileName = strFilePath;
-            fileName = strFilePath;
 
             try
             {
@@ -397,13 +393,13 @@ namespace TORTEZA.MessagingHelper
                 doc.Open(fileName, false, dsoFileOpenOptions.dsoOptionUseMBCStringsForNewSets);
                 officeProperties = doc.SummaryProperties;
 
-                foreach (string detal in prpoList)
+                foreach (string detail in propertyList)
                 {
                     try
                     {
                         // A key that throws is skipped without logging, so one missing property
                         // does not stop the others.
-                        GetExtendedMetaData(officeProperties, doc, detal,ref Pd_Office);
+                        GetExtendedMetaData(officeProperties, doc, detail,ref Pd_Office);
                     }
                     catch(Exception)
                     {
